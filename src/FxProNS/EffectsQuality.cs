@@ -1,0 +1,10 @@
+namespace FxProNS
+{
+  public enum EffectsQuality
+  {
+    High,
+    Normal,
+    Fast,
+    Fastest
+  }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class rwMace : rwSlugger
+{
+	void Update () 
+	{
+        OnUpdate();
+    }
+
+    void FixedUpdate()
+    {
+        OnFixedUpdate();
+    }
+}

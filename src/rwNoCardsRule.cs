@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class rwNoCardsRule : rwRuleTemplate<rwScoreKeep, rwSlapDeck> {
+    	public override void Interact( rwScoreKeep to,  rwSlapDeck from) {
+		
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+using Rewired;
+
+public class rwPlayerManager : MonoBehaviour {
+}

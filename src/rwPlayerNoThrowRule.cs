@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class rwPlayerNoThrowRule : rwRuleTemplate<rwPlayerThrowObj, rwPlayer> {
+    public override void Interact(rwPlayerThrowObj pto, rwPlayer p) {
+    }
+}
