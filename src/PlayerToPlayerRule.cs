@@ -6,7 +6,7 @@ public class rwPlayerCollideNoDrop : rwRuleTemplate<rwPlayer, rwPlayer>
     {
         if (hitter.IsMovingFasterThanMax() && hittee.GetPersistantPlayer().SecondsSinceEvent(rwEventType.PLAYER_COLLISION) > 0.1f)
         {
-            hitter.IncrementEvent(hittee.TeamId != hitter.TeamId ? rwEventType.DASH_HIT_ENEMY : rwEventType.DASH_HIT_ALLY);
+            hitter.IncrementEvent(hittee.TeamId != hitter.TeamId ? rwEventType.HIT_OTHER_WITH_DASH : rwEventType.HIT_FRIEND_WITH_DASH);
         }
         hittee.IncrementEvent(rwEventType.PLAYER_COLLISION);
         hitter.IncrementEvent(rwEventType.PLAYER_COLLISION);
@@ -153,7 +153,7 @@ public class rwPlayerCollideRule : rwRuleTemplate<rwPlayer, rwPlayer>
     {
         if (hitter.IsMovingFasterThanMax() && hittee.GetPersistantPlayer().SecondsSinceEvent(rwEventType.PLAYER_COLLISION) > 0.1f)
         {
-            hitter.IncrementEvent(hittee.TeamId != hitter.TeamId ? rwEventType.DASH_HIT_ENEMY : rwEventType.DASH_HIT_ALLY);
+            hitter.IncrementEvent(hittee.TeamId != hitter.TeamId ? rwEventType.HIT_OTHER_WITH_DASH : rwEventType.HIT_FRIEND_WITH_DASH);
         }
         hittee.IncrementEvent(rwEventType.PLAYER_COLLISION);
         hitter.IncrementEvent(rwEventType.PLAYER_COLLISION);

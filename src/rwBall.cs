@@ -424,7 +424,7 @@ public class rwBall : rwCharacter {
         sinceLastTouch = 0.0f;
         if ((playerTouchList.Count > 1 && playerTouchList[playerTouchList.Count -2].CurrentTeamID != playa.TeamId) || playerTouchList.Count == 1) {
             if (characterReticle) {
-                characterReticle.SetColor( playa.team.GetTeamColor() );
+                characterReticle.SetColor( playa.team.GetTeamColor(0) );
             }
         }
     }

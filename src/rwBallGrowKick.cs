@@ -40,7 +40,7 @@ public class rwBallGrowKick : rwRuleTemplate<rwBallBehaviorBase, rwBall> {
                 grabLocalScale = ball.originalScaleValue;
             }
 
-            ball.ChangeSize(grabLocalScale);
+            ball.ChangeSize(grabLocalScale, false);
         }
         else if(ball.SinceLastTouch == rwGameTime.DeltaTime) {
                 if (ball.SinceLastSizeChange > ballMinTouchAgainTime) {
@@ -48,7 +48,7 @@ public class rwBallGrowKick : rwRuleTemplate<rwBallBehaviorBase, rwBall> {
                     if (grabLocalScale.x > ballMaxSize) {
                         grabLocalScale = new Vector3(ballMaxSize, ballMaxSize, ballMaxSize);
                     }
-                    ball.ChangeSize(grabLocalScale);
+                    ball.ChangeSize(grabLocalScale, false);
                 }
         }
     }

@@ -132,6 +132,8 @@ public enum rwEventType
   TROPHY_TROUBLES_SCORE,
   DODGEBALL_KILL,
   ZOMBOT_KILLED,
+  BOT_KO,
+  SCORE_OVERRIDE,
   MAX,
 }
 
@@ -196,13 +198,6 @@ public enum rwGlobalSettings
   rumble_enabled,
   show_controls,
   reset_settings
-}
-
-public enum rwInputRestrictions
-{
-  NONE,
-  ALL,
-  END_OF_MATCH
 }
 
 //Defines the available in-game/music contexts, which control the type of music that

@@ -211,7 +211,7 @@ public class rwGameMode : MonoBehaviour {
             rwTeam team = scoreKeep.teams[i];
             for (int j = 0; j < team.PlayerCount; j++) {
                 if (team.GetPlayerByIndex(j).HasCurrentPlayer) {
-                    team.GetPlayerByIndex(j).CurrentPlayer.PerformEventReaction(rwPlayerController.PlayerEventReactionType.ROUND_OVER);
+                    team.GetPlayerByIndex(j).CurrentPlayer.PerformEventReaction(PlayerEventReactionType.ROUND_OVER);
                 }
             }
         }
@@ -224,7 +224,7 @@ public class rwGameMode : MonoBehaviour {
         //if we've actually got a game ready to go start hitting state updates
         //state updates are how we move through our game states
         if (bModeStarted) {
-            if (currentState && currentState.CurrentStatus == rwGameState.StatusType.NYI) {
+            if (currentState && currentState.CurrentStatus == rwGameStateStatus.Inactive) {
                 ActivateCurrentState();
             }
         }

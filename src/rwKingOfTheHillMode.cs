@@ -149,7 +149,7 @@ public class rwKingOfTheHillMode : rwGameMode
         {
             if (!ScoreKeeper.HasTeamWithID(allowedTeams[i].teamId) )
             {
-                CreateTeam(allowedTeams[i].teamId);
+                CreateTeam(allowedTeams[i].teamId, i);
             }
         }
 

@@ -208,7 +208,7 @@ public class rwPlayer : rwCharacter
 	{
 		Vector3 newScale = (Vector3)value;
 		if (spawnEffect)
-			{ SpawnEffectOnObject(spawnEffect); }
+			{ SpawnEffectOnObject(spawnEffect, true); }
 
 		Transform heldItem = GetItem();
 		if (heldItem != null)

@@ -66,7 +66,7 @@ public class rwPlayerJumpObj : rwPlayerAction {
             rwRuleTemplate<rwPlayerJumpObj, rwPlayer> jumpTemp = actingOn.ruleMaster.GetRuleTemplate<rwPlayerJumpObj, rwPlayer>();
 
             if(jumpTemp != null){
-                jumpTemp.Interact(this, actingOn, jumpPwr);
+                jumpTemp.Interact(this, actingOn, jumpDir);
             }
 
         }

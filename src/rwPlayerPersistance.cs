@@ -181,7 +181,7 @@ public class rwPlayerPersistance : rwBase {
     //for tutorial
     public void SetProfile(rwPlayerProfile profile) {
         this.profile = profile;
-        var pFile = profile.GetPlayerFile();
+        profile.GetPlayerFile();
     }
 
     #endregion
@@ -408,5 +408,6 @@ public enum rwInputRestrictions {
     NO_KICK,        //player cant kick the ball
     NO_THROW,        // player cant hold or throw objects
     NO_FIXED_UPDATE,
-    ALL//player only has wasd
+    ALL,//player only has wasd
+    END_OF_MATCH
 }

@@ -262,7 +262,7 @@ public class rwPlayerSelectManager : rwUIInputLayer
 
         for (int i = 0; i < actions.Count; ++i)
         {
-            AddPrompt(i);
+            AddPrompt(actions[i].ID);
         }
 
         if (actions.Count == 0)

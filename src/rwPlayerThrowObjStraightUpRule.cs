@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class rwPlayerThrowObjStraightUpRule : rwRuleTemplate<rwPlayerThrowObj, rwPlayer> {
     public override void Interact(rwPlayerThrowObj pto, rwPlayer p) {
-        GameObject throwGo = p.Drop();
+        GameObject throwGo = p.Drop(Vector3.zero);
         rwBase baseObj = throwGo.GetComponent<rwBase>();
         if (baseObj != null) {
             baseObj.PhysicsController.AddForce(Vector3.up * pto.throwStrength,ForceMode.Force);

@@ -174,7 +174,7 @@ public class rwSettingsMenu : rwUIInputLayer
 
     public override void NotifyAttached()
     {
-        for (int i = 0; i < rwInputController.Instance.attachedLayers.Count; ++i)
+        for (int i = rwInputController.Instance.attachedLayers.Count - 1; i >= 0; --i)
         {
             if (rwInputController.Instance.attachedLayers[i] != this && rwInputController.Instance.attachedLayers[i] != null)
             {

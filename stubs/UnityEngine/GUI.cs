@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine: the immediate-mode GUI. Styles hold their values; layout calls draw nothing.
+namespace UnityEngine
+{
+    public class GUIStyleState
+    {
+        public Color textColor = Color.black;
+    }
+
+    public class GUIStyle
+    {
+        public GUIStyleState normal = new GUIStyleState();
+        public GUIStyleState active = new GUIStyleState();
+        public bool wordWrap;
+        public float fixedWidth;
+        public float fixedHeight;
+    }
+
+    public sealed class GUILayoutOption
+    {
+        internal readonly string kind;
+        internal readonly float value;
+
+        internal GUILayoutOption(string kind, float value)
+        {
+            this.kind = kind;
+            this.value = value;
+        }
+    }
+
+    public static class GUILayout
+    {
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
+
+        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+    }
+}
