@@ -75,6 +75,7 @@ public static class Host
             Feed(line);
         if (!Engine.QuitRequested)
             Application.Quit();
+        Debug.LogFormat("Quit after {0} frames", Time.frameCount);
         return 0;
     }
 }

@@ -106,6 +106,7 @@ public class rwSettingsManager : MonoBehaviour
 
             ApplyScreen();
             Save();
+            Debug.LogFormat("Settings loaded: music {0}, audio {1}", enableMusic, enableAudio);
         }
 
         private bool ReadBool(string key, bool fallback)
