@@ -12,11 +12,15 @@ public static class Host
     public const string FirstScene = "Intro_splash";
 
     // What the PersistenceManagers prefab holds: the manager, the global hub with its required
-    // components, and the cheat console. Fields that start-up does not reach stay empty.
+    // components, every rule of the project (switched off: the mode's ruleset picks each pair's
+    // default), and the cheat console. Fields that start-up does not reach stay empty.
     public static GameObject BuildPersistenceManagers()
     {
         GameObject prefab = Engine.Prefab("PersistenceManagers", typeof(rwPersistanceManager), typeof(rwGlobal), typeof(rwCheatManager));
         prefab.GetComponent<rwPersistanceManager>().acceptsKeyboard = true;
+        foreach (Type rule in typeof(ruleBase).Assembly.GetTypes())
+            if (rule.IsSubclassOf(typeof(ruleBase)) && !rule.IsAbstract && !rule.ContainsGenericParameters)
+                ((ruleBase)prefab.AddComponent(rule)).isActive = false;
         return prefab;
     }
 

@@ -5,8 +5,8 @@ public class pcAchievementManager : MonoBehaviour
 {
     protected rwAchConfig achConfig;
 
-    // Use this for initialization
-    void Start ()
+    // Loaded when the component is added, before the platform's start-up check reads it
+    void Awake ()
     {
         //Load in the achivement config
         achConfig = new rwAchConfig();

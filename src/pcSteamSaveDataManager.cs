@@ -74,14 +74,6 @@ public class pcSteamSaveDataManager : rwSaveDataManager
 
     private List<AsyncLoadFileOperation> asyncLoadQueue = new List<AsyncLoadFileOperation>();
 
-    void Update()
-    {
-        if(asyncLoadQueue.Count > 0)
-        {
-            CloudCompleteFileReadAsync();
-        }
-    }
-
     //Checks to see if the specified file is already queued up, otherwise append it
     protected void AddAsyncLoad(string fileName, OnSaveFileLoaded callback)
     {
@@ -267,10 +259,10 @@ public class pcSteamSaveDataManager : rwSaveDataManager
             byte[] idkBuffer = new byte[0];
             SteamRemoteStorage.FileReadAsyncComplete(eventArgs.m_hFileReadAsync, idkBuffer, 0);
         }
-        else
+        else if (asyncLoadQueue.Count > 0 && asyncLoadQueue[0].handle == eventArgs.m_hFileReadAsync)
         {
             CloudCompleteFileReadAsync();
-            Debug.LogErrorFormat("FileReadAsynCompelted successfully for {0}", eventArgs.m_hFileReadAsync);
+            Debug.LogFormat("FileReadAsynCompelted successfully for {0}", eventArgs.m_hFileReadAsync);
         }
     }
 
@@ -299,6 +291,10 @@ public class pcSteamSaveDataManager : rwSaveDataManager
             saveJsonWriter.Close();
             
             bSetupSuccessfully = saveCall != SteamAPICall_t.Invalid;
+            if (bSetupSuccessfully)
+            {
+                saveFile.MarkAsSaved();
+            }
         }
 
         return bSetupSuccessfully;
@@ -390,7 +386,7 @@ public class pcSteamSaveDataManager : rwSaveDataManager
         else
         {
             //Create the json page (since it should have failed when we didn't find the file initially)
-            saveFile = rwJSONUtils.CreateJSONAt(GetSavePath(asyncLoadQueue[0].fileName), false);
+            saveFile = rwJSONUtils.CreateJSONAt(GetSavePath(asyncLoadQueue[0].fileName), true);
             saveFile.ReplaceDataWithBase64(json);
             saveFile.MarkAsSaved();
 

@@ -177,7 +177,10 @@ public class pcSteamworks : pcPlatformServices
         //Do nothing
         if (!IsSupported()) return;
 
-        SteamUserStats.SetStat(statName, incAmt);
+        int current = 0;
+        SteamUserStats.GetStat(statName, out current);
+        SteamUserStats.SetStat(statName, current + incAmt);
+        SteamUserStats.StoreStats();
     }
 
     override public void SetRichPresence(string richPresenceText)

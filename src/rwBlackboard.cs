@@ -150,12 +150,12 @@ public class rwBlackboard : MonoBehaviour
 		case "Single":
 			Debug.LogFormat("Returning float type");
 			return typeof(float);
-		case "Bool":
+		case "Boolean":
 			return typeof(bool);
 		case "String":
 			return typeof(string);
 		case "Vector2":
-			return typeof(Vector3);
+			return typeof(Vector2);
 		case "Vector3":
 			return typeof(Vector3);
 		default:
@@ -190,7 +190,7 @@ public class rwBlackboard : MonoBehaviour
 					Debug.Log("\t\tConverting: " + (string)t[key]);
 					SetValue(key, typeof(float), float.Parse(t[key]));
 					break;
-				case "Bool":
+				case "Boolean":
 					Debug.Log("\t\tConverting: " + (string)t[key]);
 					SetValue(key, typeof(bool), bool.Parse(t[key]));
 					break;
@@ -200,7 +200,7 @@ public class rwBlackboard : MonoBehaviour
 					break;
 				case "Vector2":
 					Debug.Log("\t\tConverting: " + (string)t[key]);
-					SetValue(key, typeof(Vector3), rwAlterEvent.Vec2FromString(t[key]));
+					SetValue(key, typeof(Vector2), rwAlterEvent.Vec2FromString(t[key]));
 					break;
 				case "Vector3":
 					Debug.Log("\t\tConverting: " + (string)t[key]);
@@ -284,7 +284,8 @@ public class rwBlackboard : MonoBehaviour
 		foreach (KeyValuePair<Type, Dictionary<string, object> > pair in other.values) {
 			Type t = pair.Key;
 			foreach (KeyValuePair<string, object> value in pair.Value) {
-				InitValueNoCallbacks(value.Key, value.Value, other.callbacks[t][value.Key], false);
+				// stored under its own type (not object), so typed reads find it
+				GetType().GetMethod("InitValueNoCallbacks").MakeGenericMethod(t).Invoke(this, new object[] { value.Key, value.Value, other.callbacks[t][value.Key], false });
 			}
 		}
 	}
@@ -451,14 +452,14 @@ public class rwBlackboard : MonoBehaviour
 		case "Single":
 			SetValue(name, typeof(float), float.Parse(value));
 			break;
-		case "Bool":
+		case "Boolean":
 			SetValue(name, typeof(bool), bool.Parse(value));
 			break;
 		case "String":
 			SetValue(name, typeof(string), value);
 			break;
 		case "Vector2":
-			SetValue(name, typeof(Vector3), rwAlterEvent.Vec2FromString(value));
+			SetValue(name, typeof(Vector2), rwAlterEvent.Vec2FromString(value));
 			break;
 		case "Vector3":
 			SetValue(name, typeof(Vector3), rwAlterEvent.Vec3FromString(value));

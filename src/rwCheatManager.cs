@@ -47,6 +47,52 @@ public class rwCheatManager : MonoBehaviour
         errStyle.active.textColor = Color.red;
     }
 
+    // A hotkey runs its command; BackQuote opens or closes the command line, typed text builds it
+    // and Return runs it.
+    private void Update()
+    {
+        foreach (KeyValuePair<KeyCode, string> hotkey in hotkeyMap)
+        {
+            if (Input.GetKeyDown(hotkey.Key))
+            {
+                EnterCheatCommand(hotkey.Value);
+            }
+        }
+
+        if (Input.GetKeyDown(KeyCode.BackQuote))
+        {
+            ToggleCheat();
+            return;
+        }
+
+        if (!isEnteringCheat)
+        {
+            return;
+        }
+
+        foreach (char c in Input.inputString)
+        {
+            if (c == '\n' || c == '\r')
+            {
+                string command = cheatCmdString;
+                ToggleCheat();
+                EnterCheatCommand(command);
+                return;
+            }
+            else if (c == '\b')
+            {
+                if (cheatCmdString.Length > 0)
+                {
+                    cheatCmdString = cheatCmdString.Substring(0, cheatCmdString.Length - 1);
+                }
+            }
+            else
+            {
+                cheatCmdString += c;
+            }
+        }
+    }
+
     public void SetupCheatMap()
     {
         // Cleared first so that calling this again does not hit duplicate keys in Add.

@@ -27,6 +27,8 @@ public class rwControlsScreen : rwInputLayer
 	// Update is called once per frame
 	void Update ()
     {
+		ProcessInput();
+
 		if (timeRemainOnScreen > 0.0f)
 		{
 			timeRemainOnScreen -= Time.deltaTime;
@@ -90,6 +92,12 @@ public class rwControlsScreen : rwInputLayer
         }
     }
 
+    public override void InitLayer(List<rwInputDevice> currentInputs)
+    {
+        base.InitLayer(currentInputs);
+        readyList = new List<bool>(new bool[actions.Count]);
+    }
+
     public override bool DeviceAdded(Player additionalDevice, int index)
     {
         bool result = false;
@@ -107,6 +115,7 @@ public class rwControlsScreen : rwInputLayer
         bool result = false;
         if(base.DeviceRemoved(device, index))
         {
+            readyList.Clear();
             for (int i = 0; i < actions.Count; ++i)
             {
                 readyList.Add(false);

@@ -110,7 +110,8 @@ public class rwDodgeballGameMode : rwGameMode {
         {
             if (!list[i].HasPlayer(destroyedPlayer))
             {
-                var originator = destroyedPlayer.GetLastBaseToDamage() as rwPlayerPersistance;
+                rwBase killer = destroyedPlayer.GetLastBaseToDamage();
+                var originator = killer && killer.HasContainedType<rwPlayer>() ? killer.GetContainedObject<rwPlayer>().GetPersistantPlayer() : killer as rwPlayerPersistance;
                 OnScore(originator, 1, rwScoreType.DODGEBALL_KILL, list[i]);
 
                

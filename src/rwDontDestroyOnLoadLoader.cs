@@ -3,5 +3,6 @@ using UnityEngine;
 public class rwDontDestroyOnLoadLoader : MonoBehaviour {
 
 	private void Awake () {
+		DontDestroyOnLoad(gameObject);
 	}
 }

@@ -13,7 +13,7 @@ public class rwEndOfMatchManager : MonoBehaviour
 
     void Start()
     {
-        endOfMatchCamera = GetComponentInChildren<rwCamera>();
+        endOfMatchCamera = GetComponentInChildren<rwCamera>(true);
         accoladeManager = GetComponent<rwAccoladeManager>();
 
         if (!accoladeManager)
@@ -157,13 +157,13 @@ public class rwEndOfMatchManager : MonoBehaviour
         //Place all the characters in our player slot order
         for (int i = 0; i < currentPlayers.Count; ++i)
         {
-            //save player stats before doing anything
-            currentPlayers[i].SavePlayerStats();
-
             if (!currentPlayers[i] || !currentPlayers[i].IsInGame)
             {
                 continue;
             }
+
+            //save player stats before doing anything
+            currentPlayers[i].SavePlayerStats();
 
             rwGameOverPlayerPosition endOfMatchSpot = null;
 

@@ -48,14 +48,14 @@ private void Start() {
 		Vector3 newDir = diff;
 
 		float angularRadDifference = Mathf.Acos(Vector3.Dot(transform.forward, diff));
-		if (angularRadDifference > turnRate * DeltaTime && diff.magnitude >= 1f) {
+		if (angularRadDifference > turnRate * DeltaTime && diff.magnitude > 0f) {
 			var startQ = transform.rotation;
 			var endQ = Quaternion.LookRotation(diff);
 			var lerpRot = Quaternion.Lerp(startQ, endQ, turnRate * DeltaTime / angularRadDifference);
 			newDir = lerpRot * Vector3.forward;
 		}
 
-		if (newDir.magnitude >= 1f) {
+		if (newDir.magnitude > 0f) {
 			transform.LookAt(transform.position + newDir, transform.up);
 		}
 	}

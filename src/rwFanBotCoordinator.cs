@@ -110,7 +110,7 @@ public class rwFanBotCoordinator : rwBase
                 gameFocalPoint += balls[i].transform.position;
             }
             // Mean of all ball positions: balls at x=0 and x=10 give a focal point at x=5.
-            gameFocalPoint *= (1.0f / balls.Count);
+            gameFocalPoint *= (1.0f / Mathf.Max(balls.Count, 1));
         }
 
         for (int i = 0; i < fanBots.Count; ++i)

@@ -127,7 +127,7 @@ public class rwGameCamera : rwCamera
 			return;
 		}
 
-		if (!bSuspend && cameraState == rwGameCameraState.PAUSED)
+		if (!bSuspend && (cameraState == rwGameCameraState.PAUSED || cameraState == rwGameCameraState.PAUSING))
 		{
 			SetCameraState(rwGameCameraState.UNPAUSING);
 		}

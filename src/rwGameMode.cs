@@ -202,6 +202,11 @@ public class rwGameMode : MonoBehaviour {
         OnUpdate();   
     }
 
+    //the card timer outlives the mode, so stop it when the scene goes
+    private void OnDestroy() {
+        rwPersistanceManager.Instance.GetTimerManager().ClearTimerByID(globalSpawnCardCallbackID);
+    }
+
     //Advaces the round counter
     //this is useful for data tracking
     protected virtual void IncrementRound() {
@@ -711,6 +716,7 @@ public class rwGameMode : MonoBehaviour {
             original = true;
 
             //normal end
+            rwPersistanceManager.Instance.GetTimerManager().ClearTimerByID(globalSpawnCardCallbackID);
             //let players die
             List<rwPlayerPersistance> playerPersistance = rwPersistanceManager.Instance.GetPlayerManager().GetCurrentPlayers();
             for (int i = 0; i < playerPersistance.Count; i++) {
@@ -1154,7 +1160,6 @@ public class rwGameMode : MonoBehaviour {
                 else {
                     addHistory.scoredOnSelf = true;
                     bIncrementedPlayerTraitor = true;
-                    scoreCausingPlayer.IncrementEvent(rwEventType.TRAITOR_SCORE);
                 }
             }
             else {

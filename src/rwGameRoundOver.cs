@@ -14,9 +14,10 @@ public class rwGameRoundOver : rwGameState
 		
 		stateTime += Time.deltaTime;
 
-		if (stateTime >= postScoreWipeWait && rwGameMode.Instance.HasScoreHistory()) {
+		if (stateTime >= postScoreWipeWait) {
 
-			roundResetTime = parentMode.ScoreKeeper.DisplayScoreCard(rwGameMode.Instance.GetRoundOverString()).timeRemaining;
+			if (rwGameMode.Instance.HasScoreHistory())
+				roundResetTime = parentMode.ScoreKeeper.DisplayScoreCard(rwGameMode.Instance.GetRoundOverString()).timeRemaining;
 			stateTime = 0f;
 			return base.StateBegin();
 		}

@@ -58,9 +58,9 @@ public class rwGladiatorsMode : rwGameMode
     public override void OnPlayerDestroyed(rwPlayer destroyedPlayer)
     {
         rwBase causeOfDeath = destroyedPlayer.GetLastBaseToDamage();
-        if (causeOfDeath && causeOfDeath.HasContainedType<rwPlayerPersistance>())
+        if (causeOfDeath && (causeOfDeath.HasContainedType<rwPlayerPersistance>() || causeOfDeath.HasContainedType<rwPlayer>()))
         {
-            rwPlayerPersistance persistantObject = causeOfDeath.GetContainedObject<rwPlayerPersistance>();
+            rwPlayerPersistance persistantObject = causeOfDeath.HasContainedType<rwPlayer>() ? causeOfDeath.GetContainedObject<rwPlayer>().GetPersistantPlayer() : causeOfDeath.GetContainedObject<rwPlayerPersistance>();
             if (persistantObject.CurrentTeamID != destroyedPlayer.TeamId)
             {
                 rwGameMode.Instance.OnScore(persistantObject, 1, rwScoreType.UNDEFINED, GetTeamByID(persistantObject.CurrentTeamID));

@@ -250,14 +250,15 @@ public class rwGlobal  : rwBase
     }
 
     /// <summary>
-    /// Reads every .json file under Blackboards, then under Rules, below loadPath. Each file is
+    /// Reads every .json file under Saves/Blackboards, then under Saves/Rules, below loadPath, where
+    /// SaveAll writes them. Each file is
     /// applied to every scene object whose GameObject name equals the file name. Files with no
     /// matching object are skipped, and a name shared by several objects loads into all of them.
     /// Config values load last.
     /// </summary>
     public void LoadAll(string loadPath)
     {
-        var jsonfilez = Directory.GetFiles(loadPath + "/Blackboards", "*.json");
+        var jsonfilez = Directory.GetFiles(loadPath + "/Saves/Blackboards", "*.json");
         rwBlackboard[] blackBographers = Object.FindObjectsOfType<rwBlackboard>();
         Debug.Log("Loading " + jsonfilez.Length + " blackboard files");
         for (int i = 0; i < jsonfilez.Length; ++i)
@@ -281,7 +282,7 @@ public class rwGlobal  : rwBase
             
         }
 
-        var rulefilez = Directory.GetFiles(loadPath + "/Rules", "*.json");
+        var rulefilez = Directory.GetFiles(loadPath + "/Saves/Rules", "*.json");
         rwRuleMaster[] rulinMaestros = Object.FindObjectsOfType<rwRuleMaster>();
         Debug.Log("Loading " + rulefilez.Length + " rule files");
         for (int i = 0; i < rulefilez.Length; ++i)

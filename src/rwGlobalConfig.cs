@@ -58,8 +58,7 @@ public class rwGlobalConfig
 
 	public void LoadInConfigValues()
 	{
-		// When data is already present, the call only empties it and returns; the actual load
-		// happens on the following call.
+		// Data already present is emptied first, so the file's values replace it.
 		if (loadedConfigData.Count != 0)
 		{
 			Debug.Log("Reloading global config values -- clearing old values");
@@ -68,7 +67,6 @@ public class rwGlobalConfig
 				kvp.Value.Clear();
 			}
 			loadedConfigData.Clear();
-			return;
 		}
 		else
 		{

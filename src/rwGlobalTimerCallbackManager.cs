@@ -124,10 +124,11 @@ public class rwGlobalTimerCallbackManager : MonoBehaviour
     public void AddCurrentMinutesPlayedToTotal(){
 
         // Only one save-file request is in flight at a time; minutes that end while it is pending
-        // keep adding to sinceLastSaveOut and go out with the next request.
+        // keep adding to sinceLastSaveOut and go out with the next request. The flag is set before
+        // asking, as the answer may come at once.
         if ( !isSavingMinutes ){
-            rwPersistanceManager.GetSDM().GetGlobalStats( OnGlobalSaveFileReceived );
             isSavingMinutes = true;
+            rwPersistanceManager.GetSDM().GetGlobalStats( OnGlobalSaveFileReceived );
 
             // check every minute's end
             CheckTimeForAch();

@@ -16,6 +16,7 @@ public class rwInputLayer : MonoBehaviour
 	{
 		if(startActive)
 		{
+			ActivateAndAttach();
 		}
 	}
 	protected virtual void OnUpdate()

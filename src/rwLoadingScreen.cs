@@ -303,6 +303,12 @@ public class rwLoadingScreen : MonoBehaviour {
         
         CollectCurrentScenes();
 
+        // any scene but the chosen field is a menu; LaunchReadyGame clears the flag for the field
+        if (toLoad != rwPersistantGameManager.Instance.GetCurrentField().scene_name)
+        {
+            rwPersistantGameManager.Instance.SetIsInMenus();
+        }
+
         Debug.LogFormat("Setting next loading scene {0}", toLoad);
         nextLoadingScene = SceneManager.GetSceneByName(toLoad);
         SetLoading(true);

@@ -20,8 +20,8 @@ public class rwMetalSpikeBall : rwBall
         {
             rw.AddForceAtPosition(PhysicsController.Velocity * PhysicsController.GetMass(), other.contacts[0].point, ForceMode.Impulse);
             // Damage is damageToDeal times speed, so 5 at 4 units per second deals 20, credited to
-            // the last toucher.
-            rw.GetContainedObject<rwPlayer>().TakeDamage(damageToDeal * PhysicsController.Velocity.magnitude, GetLastTouchedPlayer(), true);
+            // the last toucher, or the ball itself before anyone has touched it.
+            rw.GetContainedObject<rwPlayer>().TakeDamage(damageToDeal * PhysicsController.Velocity.magnitude, GetLastTouchedPlayer() ? (rwBase)GetLastTouchedPlayer() : this, true);
         }
 
         base.OnCollision(other);

@@ -174,7 +174,7 @@ public class rwPersistanceManager : MonoBehaviour
     }
 
     public rwCheatManager GetCheatManager() { 
-        return null;
+        return GetComponent<rwCheatManager>();
     }
 
     public rwInputController GetInputController() { 

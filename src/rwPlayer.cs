@@ -1286,7 +1286,7 @@ public class rwPlayer : rwCharacter
 		}
 	}
 
-	void OnCollisionLeave(Collision col)
+	void OnCollisionExit(Collision col)
 	{
 		// We hit a rwBase type, find out what type and then see what rules we have
 		// to determine what to do.

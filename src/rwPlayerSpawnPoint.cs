@@ -32,6 +32,7 @@ public class rwPlayerSpawnPoint : rwSpawnPoint
         }
         additonalInfoQueue.RemoveAt(0);
         spawnQueue.Dequeue();
+        rwSpawnController.SpawnCallback cb = callbackQueue.Dequeue();
 
         if (info.persistance.HasCurrentPlayer)
         {
@@ -49,8 +50,6 @@ public class rwPlayerSpawnPoint : rwSpawnPoint
 
         playerId = info.playerId;
         player.SetPersistance(info.persistance);
-
-        rwSpawnController.SpawnCallback cb = callbackQueue.Dequeue();
 
         player.SetSpawnLookAt(Vector3.zero + Vector3.up * player.transform.position.y);
 

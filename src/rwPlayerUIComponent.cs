@@ -32,6 +32,16 @@ public class rwPlayerUIComponent : MonoBehaviour {
         bIsActive = tf;
     }
 
+    void Update() {
+        rwPlayer owningPlayer = GetComponent<rwPlayer>();
+        if (!playerDias && owningPlayer.team && owningPlayer.team.diasDict.ContainsKey(owningPlayer.playerId)) {
+            Setup(owningPlayer);
+        }
+        if (playerDias && owningPlayer.GetPersistantPlayer() && owningPlayer.GetPersistantPlayer().cardHand) {
+            UpdateUI(owningPlayer);
+        }
+    }
+
     public virtual void UpdateUI(rwPlayer owningPlayer, int dir = 1) {
         if (bIsActive) {
             playerDias.SetPlayerCardCount(owningPlayer.GetPersistantPlayer().cardHand.GetCardCount());

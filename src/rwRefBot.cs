@@ -66,7 +66,7 @@ public class rwRefBot : rwCharacter
 
 		float vertFactor = moveDir.y;
 		float vertFactorMag = Mathf.Abs(vertFactor);
-		float vertSign = vertFactor / vertFactorMag;
+		float vertSign = Mathf.Sign(vertFactor);
 		vertFactor = Mathf.Min(vertFactorMag, maxVerticalSpeed) * vertSign;
 		moveDir.y = 0;
 

@@ -46,12 +46,6 @@ public class rwSlapHand : MonoBehaviour
         return cards[cards.Count - 1];
     }
 
-    public bool PlayTopCard(rwPlayer player, rwScoreKeep scoreKeep)
-    {
-        rwSlapCard card = GetTopCard();
-        return card && PlayCard(card, player, scoreKeep);
-    }
-
     // plays the named card from the hand, taking it from the deck first when the hand lacks it
     public bool PlaySpecificCard(string cardName, rwPlayer player, rwScoreKeep scoreKeep)
     {

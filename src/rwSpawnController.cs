@@ -22,6 +22,8 @@ public class rwSpawnController : MonoBehaviour
     {
         if(spawnPoints.Count == 0)
             LoadSpawnPoints();
+        for(int i = 0; i < spawnPoints.Count; i++)
+            spawnPoints[i].SetParentController(this);
     }
 
     private void Update()

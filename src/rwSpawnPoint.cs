@@ -4,7 +4,7 @@
  * and restarts the cooldown (a Spawn that returns null is not ready yet and is tried again next
  * frame). The base Spawn places the queued prefab at this point from the item pool. When choosing
  * between points, a lower PriorityFor value wins, then the shorter queue, then the point unused
- * for longer. A point that was never handed a controller finds one itself on Start.
+ * for longer.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,22 +20,6 @@ public class rwSpawnPoint : MonoBehaviour
     protected float timeSinceLastUse;
     protected Queue<GameObject> spawnQueue = new Queue<GameObject>();
     protected Queue<rwSpawnController.SpawnCallback> callbackQueue = new Queue<rwSpawnController.SpawnCallback>();
-
-    void Start()
-    {
-        if (parentController == null)
-        {
-            parentController = GetComponentInParent<rwSpawnController>();
-        }
-        if (parentController == null && rwGameMode.Instance)
-        {
-            parentController = rwGameMode.Instance.SpawnController;
-        }
-        if (parentController == null)
-        {
-            parentController = FindObjectOfType<rwSpawnController>();
-        }
-    }
 
     public int SpawnQueueLength { get { return spawnQueue.Count; } }
 

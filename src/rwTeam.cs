@@ -421,6 +421,15 @@ public class rwTeam : rwBase
         {
             persistanceList.Add(persistance);
             persistance.SetTeamId(TeamId);
+
+            var diasCenter = FindObjectOfType<rwDiasCenter>();
+            if (playerDiasPrefab && diasCenter != null && !diasDict.ContainsKey(persistance.PlayerID))
+            {
+                rwPlayerDias dias = Instantiate(playerDiasPrefab).GetComponent<rwPlayerDias>();
+                dias.playerSpawnLocation = transform.position;
+                diasDict[persistance.PlayerID] = dias;
+                diasCenter.AddDias(dias);
+            }
         }
     }
 

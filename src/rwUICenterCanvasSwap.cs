@@ -42,7 +42,7 @@ public class rwUICenterCanvasSwap : MonoBehaviour {
         }
 
         // dealing with subMenu change
-        if (subMenus[currentSubMenuIndex].IsSelectionComplete)
+        if (subMenus[currentSubMenuIndex].IsSelectionComplete && !AllMenusComplete)
         {
             subMenus[currentSubMenuIndex].canRecieve = false;
             subMenus[currentSubMenuIndex].DeactivateAndDetach();

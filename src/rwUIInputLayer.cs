@@ -1,6 +1,7 @@
 /*
  * An input layer for a menu of rwUIElements. Start runs OnStart, which hands every element under
- * the layer to it and highlights the starting element, and attaches the layer when startActive.
+ * the layer to it and highlights the starting element, then (rwInputLayer.OnStart) attaches the
+ * layer when startActive.
  * While it can receive, each player's menu stick moves between elements, Select confirms the
  * current element (an accept sound, or a denied one if the element cancels) and Back asks to back
  * out; the owner of the layer reads WantsBackout and IsSelectionComplete. With an instigator set,
@@ -28,17 +29,10 @@ public class rwUIInputLayer : rwInputLayer
     void Start()
     {
         OnStart();
-
-        if (startActive)
-        {
-            ActivateAndAttach();
-        }
     }
 
     protected override void OnStart()
     {
-        base.OnStart();
-
         selfRectTransform = GetComponent<RectTransform>();
 
         rwUIElement[] elements = GetComponentsInChildren<rwUIElement>(true);
@@ -51,6 +45,9 @@ public class rwUIInputLayer : rwInputLayer
         {
             JumpToElement(startingElement);
         }
+
+        // attaches when startActive, once the elements belong to the layer
+        base.OnStart();
     }
 
     #region accessors

@@ -2,6 +2,7 @@
 // and the start as the host does it.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,17 +14,37 @@ public abstract class World : IDisposable
 
     protected World()
     {
+        Fresh();
+    }
+
+    // A fresh run on this test's saves: no objects, players or platform state, no build record read
+    // yet and no load under way.
+    void Fresh()
+    {
         Engine.Reset();
         Rewired.ReInput.Reset();
         Steamworks.SteamAPI.Reset();
         Engine.PersistentDataPath = DataPath;
         Steamworks.SteamRemoteStorage.StorageFolder = Path.Combine(DataPath, "cloud");
+        typeof(rwBuildNotification).GetField("buildInfoObj", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        rwLoadingScreen.IsLoading = false;
+        rwLoadingScreen.nextScene = string.Empty;
+        rwLoadingScreen.WipeLevelStack();
     }
 
     // Boots as the start does: the manager prefab, keyboard player 0, the first scene.
     protected void Boot()
     {
         Host.Start(DataPath);
+        Engine.Step();
+    }
+
+    // Quits and starts again on the same saves.
+    protected void Restart()
+    {
+        Application.Quit();
+        Fresh();
+        Boot();
         Engine.Step();
     }
 

@@ -89,6 +89,8 @@ namespace UnityEngine
             Broadcast("Update");
             Coroutines.ResumeAfterUpdate();
             Broadcast("LateUpdate");
+            GUILayout.BeginFrame();
+            Broadcast("OnGUI");
             inEndOfFrame = true;
             try { Coroutines.ResumeEndOfFrame(); } finally { inEndOfFrame = false; }
             ProcessDestroys();

@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine: the immediate-mode GUI. Styles hold their values; layout calls draw nothing.
+// Stand-in for the Unity engine: the immediate-mode GUI. Styles hold their values; layout calls draw
+// nothing, and the labels drawn in the last frame's OnGUI are kept in GUILayout.Labels.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class GUIStyleState
@@ -32,7 +35,13 @@ namespace UnityEngine
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
 
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        static readonly List<string> labels = new List<string>();
+
+        // Host/test: the labels drawn in the last frame.
+        public static IList<string> Labels { get { return labels.AsReadOnly(); } }
+        internal static void BeginFrame() { labels.Clear(); }
+
+        public static void Label(string text, params GUILayoutOption[] options) { labels.Add(text); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { labels.Add(text); }
     }
 }
