@@ -173,18 +173,6 @@ public class ArenaTests : MatchWorld
         return go.AddComponent<T>();
     }
 
-    static GameObject Speech()
-    {
-        GameObject speech = Kid(null, "Speech", typeof(TextMesh), typeof(MeshRenderer), typeof(rwCardNameDisplay));
-        rwCardNameDisplay display = speech.GetComponent<rwCardNameDisplay>();
-        display.textMesh = speech.GetComponent<TextMesh>();
-        display.textMeshRenderer = speech.GetComponent<MeshRenderer>();
-        display.textMeshRenderer.sharedMaterial = new Material((Shader)null);
-        display.maxLifetime = 2f;
-        display.floatUpCurve = AnimationCurve.Linear(0, 0, 1, 1);
-        return speech;
-    }
-
     [Fact]
     public void J36_RefFollowsBallTossesCardsAndPointsFieldEyeAndDiasFollow()
     {
@@ -195,7 +183,7 @@ public class ArenaTests : MatchWorld
         refPrefab.hoverHeight = 10f;
         refPrefab.textDisplay = Kid(refBot, "text", typeof(TextMesh)).GetComponent<TextMesh>();
         refPrefab.backTextDisplay = Kid(refBot, "back", typeof(TextMesh)).GetComponent<TextMesh>();
-        refPrefab.speechPrefab = Speech();
+        refPrefab.speechPrefab = SpeechPrefab();
         refPrefab.cardReleasePoints = new List<Transform> { Kid(refBot, "hand", typeof(Transform)).transform };
         refBot.GetComponent<rwRefBotAnimEvents>().refBot = refPrefab;
         mode.GetComponent<rwGameMode>().refBotPrefab = refBot;

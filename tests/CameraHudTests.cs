@@ -166,20 +166,6 @@ public class CameraHudTests : MatchWorld
         return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
     }
 
-    static GameObject SpeechPrefab()
-    {
-        GameObject speech = Kid(null, "Speech", typeof(TextMesh), typeof(MeshRenderer), typeof(rwCardNameDisplay));
-        rwCardNameDisplay display = speech.GetComponent<rwCardNameDisplay>();
-        display.textMesh = speech.GetComponent<TextMesh>();
-        display.textMeshRenderer = speech.GetComponent<MeshRenderer>();
-        display.textMeshRenderer.sharedMaterial = new Material((Shader)null);
-        display.maxLifetime = 2f;
-        display.fadeStart = 1f;
-        display.maxDriftUp = 2f;
-        display.floatUpCurve = AnimationCurve.Linear(0, 0, 1, 1);
-        return speech;
-    }
-
     rwTicker ticker;
 
     // the HUD as the field's canvas holds it: news ticker, emote bubbles, markers with arrows
@@ -224,8 +210,6 @@ public class CameraHudTests : MatchWorld
         BuildFieldExtras = HudField;
         GameObject prefab = Victoryball();
         prefab.GetComponent<rwGameMode>().scoreGoal = 3;
-        prefab.GetComponent<rwGameMode>().speechBubblePrefabBig = prefab.GetComponent<rwGameMode>().speechBubblePrefabSmall = SpeechPrefab();
-        prefab.GetComponent<rwGameMode>().refBotPrefab.GetComponent<rwRefBot>().speechPrefab = SpeechPrefab();
         StartMatch(prefab, 2, 0);
         rwBall ball = WaitForBall();
         rwPlayer red = Humans[0].CurrentPlayer;

@@ -47,19 +47,7 @@ public abstract class MatchWorld : World
     {
         GameObject go = Engine.Prefab(name, components);
         if (parent != null) go.transform.SetParent(parent.transform, false);
-        Serialized(go);
         return go;
-    }
-
-    // as a saved scene or prefab holds them: no script's serialised list or array is null
-    protected static void Serialized(GameObject go)
-    {
-        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(mb) == null
-                        && (f.FieldType.IsArray || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))))
-                        f.SetValue(mb, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
     }
 
     static GameObject BuildModel()
@@ -85,14 +73,31 @@ public abstract class MatchWorld : World
         return ball;
     }
 
+    // a speech bubble: text that grows, floats up, fades and goes
+    protected static GameObject SpeechPrefab()
+    {
+        GameObject speech = Kid(null, "Speech", typeof(TextMesh), typeof(MeshRenderer), typeof(rwCardNameDisplay));
+        rwCardNameDisplay display = speech.GetComponent<rwCardNameDisplay>();
+        display.textMesh = speech.GetComponent<TextMesh>();
+        display.textMeshRenderer = speech.GetComponent<MeshRenderer>();
+        display.textMeshRenderer.sharedMaterial = new Material(Shader.Find("Standard"));
+        display.maxLifetime = 2f;
+        display.fadeStart = 1f;
+        display.maxDriftUp = 2f;
+        display.floatUpCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        return speech;
+    }
+
     static GameObject BuildPlayer(string name, bool ai)
     {
-        List<Type> parts = new List<Type> { typeof(rwPlayer), typeof(rwPlayerBinding), typeof(Rigidbody), typeof(CapsuleCollider), typeof(MeshRenderer),
+        // one binding: the one rwPlayer requires, or the bot's
+        List<Type> parts = new List<Type> { typeof(rwPlayer), typeof(Rigidbody), typeof(CapsuleCollider), typeof(MeshRenderer),
             typeof(rwPlayerThrowObj), typeof(rwPlayerInteractWithPickup), typeof(rwPlayerStopInteractingWithPickup) };
-        if (ai) parts.Add(typeof(rwPlayerAI));
+        if (ai) parts.Insert(0, typeof(rwPlayerAI));
         GameObject player = Kid(null, name, parts.ToArray());
         rwPlayer p = player.GetComponent<rwPlayer>();
         p.baseMaterial = new Material(Shader.Find("Standard"));
+        p.maxPlayerSpeed = 6f;
         p.characterHealth = 100;
         p.onDeathParticleEffectPrefab = Kid(null, "DeathVFX");
         p.throwItemAction = player.GetComponent<rwPlayerThrowObj>();
@@ -185,13 +190,8 @@ public abstract class MatchWorld : World
         r.textDisplay = Kid(refBot, "text", typeof(TextMesh)).GetComponent<TextMesh>();
         r.backTextDisplay = Kid(refBot, "back", typeof(TextMesh)).GetComponent<TextMesh>();
         r.cardReleasePoints.Add(Kid(refBot, "release").transform);
-        r.speechPrefab = Kid(null, "Speech", typeof(TextMesh), typeof(MeshRenderer), typeof(rwCardNameDisplay));
-        rwCardNameDisplay speech = r.speechPrefab.GetComponent<rwCardNameDisplay>();
-        speech.textMesh = r.speechPrefab.GetComponent<TextMesh>();
-        speech.textMeshRenderer = r.speechPrefab.GetComponent<MeshRenderer>();
-        speech.textMeshRenderer.material = new Material(Shader.Find("Standard"));
-        speech.maxLifetime = 1;
-        speech.floatUpCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        r.speechPrefab = SpeechPrefab();
+        mode.speechBubblePrefabBig = mode.speechBubblePrefabSmall = SpeechPrefab();
         mode.refBotPrefab = refBot;
         mode.ballTypes = new List<GameObject> { BallPrefab };
         mode.playerObj = PlayerPrefab;
@@ -297,8 +297,6 @@ public abstract class MatchWorld : World
         Field.endOfMatchManager = EndOfMatch;
 
         if (BuildFieldExtras != null) BuildFieldExtras(field);
-        foreach (GameObject go in new[] { field, ground, spawner, canvas, camera, end })
-            foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) Serialized(t.gameObject);
     }
 
     static void BuildLoadingScene(Scene scene)
@@ -309,7 +307,6 @@ public abstract class MatchWorld : World
         rwLoadingScreen screen = new GameObject("LoadingScreen").AddComponent<rwLoadingScreen>();
         screen.canvas = canvas.GetComponent<Canvas>();
         screen.sceneWipePrefab = Kid(null, "Wipe", typeof(RectTransform), typeof(Animator));
-        Serialized(screen.gameObject);
     }
 
     // ---- the match ----

@@ -4,45 +4,10 @@ using Xunit;
 
 public class PlayerTests : MatchWorld
 {
-    // the rule components a mode's global object carries for these jobs
-    static readonly System.Type[] Rules = {
-        typeof(rwWC_FirstToN), typeof(rwStartRoundRule), typeof(rwRandomPlayerReceivesCard), typeof(rwPlayerBindingRule),
-        typeof(rwPlayerKickBallRule), typeof(rwPlayerPickupBallRule), typeof(rwPlayerCollideRule), typeof(rwPlayerThrowObjRule),
-        typeof(rwPlayerJumpObjRule), typeof(rwPlayerDashRule), typeof(rwBallNormalBehavior), typeof(rwBallFollowBehavior),
-        typeof(BallRunAwayBehavior), typeof(rwBallGrowKick), typeof(rwBallTouchPlayerRule), typeof(rwBallVSurfaceFrictionRule),
-        typeof(rwPlayerVSurfaceRule), typeof(rwPlayerVPickups), typeof(rwBallVPickups), typeof(rwPlayerVCardPickup),
-        typeof(rwPlayerVBullet), typeof(rwTimeScaleNormal) };
-
     void StartVictoryball(int humans, int bots)
     {
-        BuildFieldExtras = field =>
-        {
-            GameObject global = rwPersistanceManager.Global().gameObject;
-            if (global.GetComponent<rwPlayerBindingRule>() == null)
-                foreach (System.Type t in Rules) global.AddComponent(t);
-        };
         GameObject mode = BuildMode<rwVictoryBallGameMode>("Victoryball", "rwWC_FirstToN",
             new[] { "rwBallTouchPlayerRule" }, typeof(rwVictoryBallState), typeof(rwVictoryBallGameOverState));
-        foreach (GameObject prefab in new[] { PlayerPrefab, AIPlayerPrefab })
-        {
-            rwPlayer p = prefab.GetComponent<rwPlayer>();
-            // a prefab holds one binding: the one rwPlayer requires, or the bot's
-            rwPlayerBinding[] bindings = prefab.GetComponents<rwPlayerBinding>();
-            if (bindings.Length > 1) Object.DestroyImmediate(bindings[prefab.GetComponent<rwPlayerAI>() ? 0 : 1]);
-            p.maxPlayerSpeed = 6f;
-            p.characterHealth = 10f;
-        }
-        // the speech bubble a player speaks a played card's name in
-        GameObject bubble = Kid(null, "Bubble", typeof(TextMesh), typeof(MeshRenderer), typeof(rwCardNameDisplay));
-        rwCardNameDisplay display = bubble.GetComponent<rwCardNameDisplay>();
-        display.textMesh = bubble.GetComponent<TextMesh>();
-        display.textMeshRenderer = bubble.GetComponent<MeshRenderer>();
-        display.textMeshRenderer.material = new Material(Shader.Find("Standard"));
-        display.SpeechBubbles = new System.Collections.Generic.List<SpriteRenderer>();
-        display.maxLifetime = 1f;
-        mode.GetComponent<rwGameMode>().speechBubblePrefabBig = mode.GetComponent<rwGameMode>().speechBubblePrefabSmall = bubble;
-        rwScoreKeep keep = mode.GetComponent<rwGameMode>().scoreKeeperPrefab.GetComponent<rwScoreKeep>();
-        if (keep.teams == null) { keep.teams = new System.Collections.Generic.List<rwTeam>(); keep.balls = new System.Collections.Generic.List<rwBall>(); }
         StartMatch(mode, humans, bots);
         for (int i = 0; i < humans; i++) Rewired.ReInput.ConnectJoystick(i, "pad" + i);
     }
@@ -69,7 +34,6 @@ public class PlayerTests : MatchWorld
         if (who.CurrentPlayer.GetComponent<Floor>() == null) who.CurrentPlayer.gameObject.AddComponent<Floor>();
         StepUntil(() => who.GetInputRestrictions() == rwInputRestrictions.NONE && who.CurrentPlayer.IsTouchingGround() && Keep.IsPlaying
             && Object.FindObjectsOfType<rwSpawnDropBot>().All(b => b.IsFree()), 8f);
-        System.Console.WriteLine("has " + who.HasCurrentPlayer + " restr " + who.GetInputRestrictions() + " ground " + (who.HasCurrentPlayer ? who.CurrentPlayer.IsTouchingGround() + " at " + who.CurrentPlayer.transform.position : ""));
         return who.CurrentPlayer;
     }
 
@@ -174,16 +138,16 @@ public class PlayerTests : MatchWorld
         rwMetalSpikeBall spike = go.AddComponent<rwMetalSpikeBall>();
         spike.ballRenderer = go.AddComponent<MeshRenderer>();
         spike.ballRenderer.material = new Material(Shader.Find("Standard"));
-        spike.damageToDeal = 6f;
+        spike.damageToDeal = 60f;
         spike.ballCollisionVFXPrefab = Kid(null, "hit_vfx");
         go.SetActive(true);
         Engine.Step();
         Physics.DeliverCollision(spike.GetComponent<Collider>(), bot.GetComponent<Collider>(), go.transform.position, Vector3.right);
         go.GetComponent<Rigidbody>().velocity = Vector3.left;
         Physics.DeliverCollision(spike.GetComponent<Collider>(), p.GetComponent<Collider>(), go.transform.position, Vector3.right);
-        Assert.Equal(4f, p.characterHealth, 2);
+        Assert.Equal(40f, p.characterHealth, 2);
         Assert.True(p.IsStunned());
-        Assert.Equal(6L, Bots[0].GetEventGameTotal(rwEventType.DAMAGE_DEALT));
+        Assert.Equal(60L, Bots[0].GetEventGameTotal(rwEventType.DAMAGE_DEALT));
 
         // a second hit kills: the avatar goes, and the mode spawns a new one
         Engine.Step(60);

@@ -83,6 +83,7 @@ namespace UnityEngine
 
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
+            Cloner.FillSerializedLists(c);
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;

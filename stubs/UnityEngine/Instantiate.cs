@@ -116,6 +116,17 @@ namespace UnityEngine
             }
         }
 
+        // A script added to an object gets empty lists and arrays for its serialised ones, as the
+        // engine's serialiser gives it.
+        internal static void FillSerializedLists(Component c)
+        {
+            if (!(c is MonoBehaviour)) return;
+            for (Type t = c.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Declared))
+                    if (!f.IsLiteral && (f.FieldType.IsArray || IsListType(f.FieldType)) && IsSerialized(f) && f.GetValue(c) == null)
+                        f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+        }
+
         static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) return false;
