@@ -209,11 +209,11 @@ public class rwPlayerCollideRule : rwRuleTemplate<rwPlayer, rwPlayer>
                 victim.Drop((Vector3.up + calcedNormal) * 10, false);
                 victim.PhysicsController.AddForce(calcedNormal * hitter.GetSteppedImpactForce, ForceMode.Impulse, false);
                 victim.PhysicsController.AddForce(Vector3.up * hitter.GetVerticalKickImpactVPlayer, ForceMode.Impulse, false);
-                victim.StunPlayer(victim.GetLargeStunTime(), true);
                 if (hitter.IsMovingFasterThanMax())
                 {
                     victim.TakeDamage(hitter.GetDashDamage(), hitter, false);
                 }
+                victim.StunPlayer(victim.GetLargeStunTime(), true);
                 hitter.StunPlayer(hitter.GetSmallStunTime(), false);
             }
             else if (hitter.GetSteppedImpactForce < victim.GetSteppedImpactForce)
@@ -222,11 +222,11 @@ public class rwPlayerCollideRule : rwRuleTemplate<rwPlayer, rwPlayer>
                 hitter.Drop((Vector3.up + calcedNormal) * 10, false);
                 hitter.PhysicsController.AddForce(-calcedNormal * victim.GetSteppedImpactForce, ForceMode.Impulse, false);
                 hitter.PhysicsController.AddForce(Vector3.up * victim.GetVerticalKickImpactVPlayer, ForceMode.Impulse, false);
-                hitter.StunPlayer(hitter.GetLargeStunTime(), true);
                 if (victim.IsMovingFasterThanMax())
                 {
                     hitter.TakeDamage(victim.GetDashDamage(), victim, false);
                 }
+                hitter.StunPlayer(hitter.GetLargeStunTime(), true);
                 victim.StunPlayer(victim.GetSmallStunTime(), false);
             }
             else
@@ -236,20 +236,20 @@ public class rwPlayerCollideRule : rwRuleTemplate<rwPlayer, rwPlayer>
                 victim.Drop((Vector3.up + calcedNormal) * 10, false);
                 victim.PhysicsController.AddForce(calcedNormal * (hitter.GetSteppedImpactForce * 0.5f), ForceMode.Impulse, false);
                 victim.PhysicsController.AddForce(Vector3.up * hitter.GetVerticalKickImpactVPlayer, ForceMode.Impulse, false);
-                victim.StunPlayer(victim.GetLargeStunTime(), true);
                 if (hitter.IsMovingFasterThanMax())
                 {
                     victim.TakeDamage(hitter.GetDashDamage(), hitter, false);
                 }
+                victim.StunPlayer(victim.GetLargeStunTime(), true);
 
                 hitter.Drop((Vector3.up + calcedNormal) * 10, false);
                 hitter.PhysicsController.AddForce(-calcedNormal * (victim.GetSteppedImpactForce * 0.5f), ForceMode.Impulse, false);
                 hitter.PhysicsController.AddForce(Vector3.up * victim.GetVerticalKickImpactVPlayer, ForceMode.Impulse, false);
-                hitter.StunPlayer(hitter.GetLargeStunTime(), true);
                 if (victim.IsMovingFasterThanMax())
                 {
                     hitter.TakeDamage(victim.GetDashDamage(), victim, false);
                 }
+                hitter.StunPlayer(hitter.GetLargeStunTime(), true);
             }
             return;
         }
@@ -260,11 +260,11 @@ public class rwPlayerCollideRule : rwRuleTemplate<rwPlayer, rwPlayer>
             victim.Drop((Vector3.up + finalNormal) * 10, false);
             victim.PhysicsController.AddForce(finalNormal * hitter.GetSteppedImpactForce, ForceMode.Impulse, false);
             victim.PhysicsController.AddForce(Vector3.up * hitter.GetVerticalKickImpactVPlayer, ForceMode.Impulse, false);
-            victim.StunPlayer(victim.GetLargeStunTime(), true);
             if (hitter.IsMovingFasterThanMax())
             {
                 victim.TakeDamage(hitter.GetDashDamage(), hitter, false);
             }
+            victim.StunPlayer(victim.GetLargeStunTime(), true);
             hitter.StunPlayer(hitter.GetSmallStunTime(), false);
         }
         else if (hitter.GetSteppedImpactForce < victim.GetSteppedImpactForce)
@@ -272,11 +272,11 @@ public class rwPlayerCollideRule : rwRuleTemplate<rwPlayer, rwPlayer>
             victim.Drop((Vector3.up + finalNormal) * 10, false);
             victim.PhysicsController.AddForce(finalNormal * hitter.GetSteppedImpactForce, ForceMode.Impulse, false);
             victim.PhysicsController.AddForce(Vector3.up * hitter.GetVerticalKickImpactVPlayer, ForceMode.Impulse, false);
-            victim.StunPlayer(victim.GetLargeStunTime(), true);
             if (hitter.IsMovingFasterThanMax())
             {
                 victim.TakeDamage(hitter.GetDashDamage(), hitter, false);
             }
+            victim.StunPlayer(victim.GetLargeStunTime(), true);
 
             hitter.Drop((Vector3.up + finalNormal) * 10, false);
             hitter.PhysicsController.AddForce(-finalNormal * victim.GetSteppedImpactForce * (otherDot / 1), ForceMode.Impulse, false);
@@ -287,11 +287,11 @@ public class rwPlayerCollideRule : rwRuleTemplate<rwPlayer, rwPlayer>
             victim.Drop((Vector3.up + finalNormal) * 10, false);
             victim.PhysicsController.AddForce(finalNormal * hitter.GetSteppedImpactForce, ForceMode.Impulse, false);
             victim.PhysicsController.AddForce(Vector3.up * hitter.GetVerticalKickImpactVPlayer, ForceMode.Impulse, false);
-            victim.StunPlayer(victim.GetLargeStunTime(), true);
             if (hitter.IsMovingFasterThanMax())
             {
                 victim.TakeDamage(hitter.GetDashDamage(), hitter, false);
             }
+            victim.StunPlayer(victim.GetLargeStunTime(), true);
 
             hitter.PhysicsController.AddForce(-finalNormal * victim.GetSteppedImpactForce * (otherDot / 1), ForceMode.Impulse, false);
             hitter.PhysicsController.AddForce(Vector3.up * hitter.GetVerticalKickImpactVPlayer * 0.5f, ForceMode.Impulse, false);
