@@ -230,13 +230,7 @@ public class ItemBallTests : MatchWorld
     static GameObject HailingBall(string name, System.Type ballClass)
     {
         GameObject ball = BuildBall(name, ballClass);
-        GameObject speech = Kid(null, "Hail", typeof(TextMesh), typeof(MeshRenderer), typeof(rwCardNameDisplay));
-        rwCardNameDisplay display = speech.GetComponent<rwCardNameDisplay>();
-        display.textMesh = speech.GetComponent<TextMesh>();
-        display.textMeshRenderer = speech.GetComponent<MeshRenderer>();
-        display.textMeshRenderer.material = new Material(Shader.Find("Standard"));
-        display.maxLifetime = 1f;
-        display.floatUpCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        GameObject speech = SpeechPrefab();
         rwNegaBall nega = ball.GetComponent<rwNegaBall>();
         rwEmporerBall emperor = ball.GetComponent<rwEmporerBall>();
         if (nega) { nega.hailPrefab = speech; nega.hails.Add("hail"); nega.hailMin = nega.hailMax = 5f; }
