@@ -347,11 +347,13 @@ public class rwBlackboard : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Removes one subscription of callback from the listeners for that name.
+	/// Removes one subscription of callback from the listeners for that name; after Reset there
+	/// are none left to remove.
 	/// </summary>
 	public void RemCallback<T>(string name, T defValue, ValueChanged callback)
 	{
-		callbacks[typeof(T)][name] -= callback;
+		if (callbacks.ContainsKey(typeof(T)) && callbacks[typeof(T)].ContainsKey(name))
+			callbacks[typeof(T)][name] -= callback;
 	}	
 
 	/// <summary>
