@@ -7,6 +7,5 @@ public enum rwCardType
     BALL,
     PLAYER,
     RULE,
-    FEILD,
     ITEM
 }

@@ -23,11 +23,6 @@ public class rwExplosion : rwBase
         explosionOriginator = originatorBase;
     }
 
-    public rwBase GetExplosionOriginator()
-    {
-        return explosionOriginator;
-    }
-
     protected override void OnStart()
     {
         Explode();

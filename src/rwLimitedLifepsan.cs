@@ -54,8 +54,6 @@ public class rwLimitedLifepsan : MonoBehaviour
         isPaused = false;
     }
 
-    public float TimeRemaining { get { return timeRemaining; } }
-
     void Update()
     {
         if (isPaused)

@@ -34,8 +34,6 @@ public class rwScoreZone : rwBase
         isWinning = tf;
     }
 
-    public bool IsWinning { get { return isWinning; } }
-
     public void NotifyRoundStart()
     {
         canReceiveScore = true;
@@ -45,8 +43,6 @@ public class rwScoreZone : rwBase
     {
         canReceiveScore = bValue;
     }
-
-    public bool CanReceiveScore { get { return canReceiveScore; } }
 
     private void OnTriggerEnter(Collider other)
     {

@@ -57,8 +57,6 @@ public class rwSettingsManager : MonoBehaviour
         public bool EnableMusic { get { return enableMusic; } }
         public bool UseCaptureCameras { get { return useCaptureCameras; } }
         public bool BlowUpLosingTeam { get { return blowUpLosingTeam; } }
-        public bool Fullscreen { get { return fullscreen; } }
-        public bool RumbleEnabled { get { return rumbleEnabled; } }
         public float AudioVolume { get { return audioVolume; } }
         public float MusicVolume { get { return musicVolume; } }
         // how long an emote bubble stays up, in seconds

@@ -35,11 +35,8 @@ namespace Rewired
         private readonly float[] until = new float[2];
 
         public bool supportsVibration { get; set; }
-        public int vibrationMotorCount { get { return supportsVibration ? levels.Length : 0; } }
 
         internal Joystick(int id, string name) : base(id, name, ControllerType.Joystick) { supportsVibration = true; }
-
-        public void SetVibration(int motorIndex, float motorLevel) { SetVibration(motorIndex, motorLevel, float.PositiveInfinity); }
 
         // The level holds for duration seconds of real time.
         public void SetVibration(int motorIndex, float motorLevel, float duration)
@@ -47,12 +44,6 @@ namespace Rewired
             if (!supportsVibration || motorIndex < 0 || motorIndex >= levels.Length) return;
             levels[motorIndex] = Math.Max(0f, Math.Min(1f, motorLevel));
             until[motorIndex] = UnityEngine.Time.unscaledTime + duration;
-        }
-
-        public float GetVibration(int motorIndex)
-        {
-            if (motorIndex < 0 || motorIndex >= levels.Length) return 0f;
-            return UnityEngine.Time.unscaledTime < until[motorIndex] ? levels[motorIndex] : 0f;
         }
 
         public void StopVibration()
@@ -84,7 +75,6 @@ namespace Rewired
             public int joystickCount { get { return joysticks.Count; } }
             public IList<Joystick> Joysticks { get { return joysticks.AsReadOnly(); } }
             public bool hasKeyboard { get; set; }
-            public bool hasMouse { get; set; }
         }
 
         private class ActionState
@@ -149,38 +139,12 @@ namespace Rewired
         public bool GetButton(string actionName) { return Read(actionName).current != 0f; }
         public bool GetButtonDown(string actionName) { ActionState s = Read(actionName); return s.current != 0f && s.previous == 0f; }
         public bool GetButtonUp(string actionName) { ActionState s = Read(actionName); return s.current == 0f && s.previous != 0f; }
-        public bool GetButtonPrev(string actionName) { return Read(actionName).previous != 0f; }
         public float GetAxis(string actionName) { return Read(actionName).current; }
         public float GetAxisPrev(string actionName) { return Read(actionName).previous; }
-        public float GetAxisRaw(string actionName) { return Read(actionName).current; }
-
-        public bool GetAnyButton()
-        {
-            Latch();
-            foreach (ActionState s in actions.Values) if (s.current != 0f) return true;
-            return false;
-        }
-
-        public bool GetAnyButtonDown()
-        {
-            Latch();
-            foreach (ActionState s in actions.Values) if (s.current != 0f && s.previous == 0f) return true;
-            return false;
-        }
-
-        public void SetVibration(int motorIndex, float motorLevel)
-        {
-            foreach (Joystick j in controllers.joysticks) j.SetVibration(motorIndex, motorLevel);
-        }
 
         public void SetVibration(int motorIndex, float motorLevel, float duration)
         {
             foreach (Joystick j in controllers.joysticks) j.SetVibration(motorIndex, motorLevel, duration);
-        }
-
-        public void StopVibration()
-        {
-            foreach (Joystick j in controllers.joysticks) j.StopVibration();
         }
     }
 
@@ -190,19 +154,11 @@ namespace Rewired
         {
             internal readonly List<Player> players = new List<Player>();
 
-            public int playerCount { get { return players.Count; } }
             public IList<Player> Players { get { return players.AsReadOnly(); } }
-            public IList<Player> AllPlayers { get { return players.AsReadOnly(); } }
 
             public Player GetPlayer(int playerId)
             {
                 for (int i = 0; i < players.Count; i++) if (players[i].id == playerId) return players[i];
-                return null;
-            }
-
-            public Player GetPlayer(string name)
-            {
-                for (int i = 0; i < players.Count; i++) if (players[i].name == name) return players[i];
                 return null;
             }
         }
@@ -210,9 +166,6 @@ namespace Rewired
         public class ControllerHelper
         {
             internal readonly List<Joystick> joysticks = new List<Joystick>();
-
-            public int joystickCount { get { return joysticks.Count; } }
-            public IList<Joystick> Joysticks { get { return joysticks.AsReadOnly(); } }
 
             public Joystick GetJoystick(int joystickId)
             {
@@ -225,7 +178,6 @@ namespace Rewired
 
         public static PlayerHelper players { get; private set; }
         public static ControllerHelper controllers { get; private set; }
-        public static bool isReady { get { return true; } }
 
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
         public static event Action<ControllerStatusChangedEventArgs> ControllerPreDisconnectEvent;

@@ -51,7 +51,6 @@ namespace SimpleJSON
             set { Value = value ? "true" : "false"; }
         }
 
-        public static implicit operator JSONNode(string s) { return new JSONData(s); }
         public static implicit operator string(JSONNode d) { return ReferenceEquals(d, null) ? null : d.Value; }
 
         public static bool operator ==(JSONNode a, object b)
@@ -178,8 +177,6 @@ namespace SimpleJSON
                 return null;
             }
         }
-
-        public static JSONNode Parse(string json) { return JSON.Parse(json); }
     }
 
     public class JSONClass : JSONNode
@@ -212,15 +209,6 @@ namespace SimpleJSON
             if (string.IsNullOrEmpty(key)) key = Guid.NewGuid().ToString();
             if (!dict.ContainsKey(key)) keys.Add(key);
             dict[key] = item;
-        }
-
-        public JSONNode Remove(string key)
-        {
-            JSONNode n;
-            if (key == null || !dict.TryGetValue(key, out n)) return null;
-            dict.Remove(key);
-            keys.Remove(key);
-            return n;
         }
 
         public List<string> GetKeys() { return new List<string>(keys); }
@@ -264,14 +252,6 @@ namespace SimpleJSON
         public override int Count { get { return list.Count; } }
 
         public override void Add(string key, JSONNode item) { list.Add(item); }
-
-        public JSONNode Remove(int index)
-        {
-            if (index < 0 || index >= list.Count) return null;
-            JSONNode n = list[index];
-            list.RemoveAt(index);
-            return n;
-        }
 
         internal override void WriteJson(StringBuilder sb)
         {

@@ -132,8 +132,6 @@ namespace Steamworks
             return true;
         }
 
-        public static void ClearRichPresence() { richPresence.Clear(); }
-
         // Only the local user's presence is known here.
         public static string GetFriendRichPresence(CSteamID steamIDFriend, string key)
         {
@@ -203,27 +201,12 @@ namespace Steamworks
             return true;
         }
 
-        public static bool SetStat(string name, float data)
-        {
-            if (!statsReceived || string.IsNullOrEmpty(name)) return false;
-            floatStats[name] = data;
-            return true;
-        }
-
         // A stat never set reads 0 once the current stats have been requested.
         public static bool GetStat(string name, out int data)
         {
             data = 0;
             if (!statsReceived || string.IsNullOrEmpty(name)) return false;
             intStats.TryGetValue(name, out data);
-            return true;
-        }
-
-        public static bool GetStat(string name, out float data)
-        {
-            data = 0f;
-            if (!statsReceived || string.IsNullOrEmpty(name)) return false;
-            floatStats.TryGetValue(name, out data);
             return true;
         }
 
@@ -246,19 +229,6 @@ namespace Steamworks
                 SteamAPI.Post(a);
             }
             unlockedSinceStore.Clear();
-            return true;
-        }
-
-        public static bool ResetAllStats(bool achievementsToo)
-        {
-            if (!statsReceived) return false;
-            intStats.Clear();
-            floatStats.Clear();
-            if (achievementsToo)
-            {
-                achievements.Clear();
-                unlockedSinceStore.Clear();
-            }
             return true;
         }
 

@@ -16,10 +16,6 @@ namespace Steamworks
 
         public AppId_t(uint value) { m_AppId = value; }
 
-        public static explicit operator AppId_t(uint value) { return new AppId_t(value); }
-        public static explicit operator uint(AppId_t that) { return that.m_AppId; }
-        public static bool operator ==(AppId_t x, AppId_t y) { return x.m_AppId == y.m_AppId; }
-        public static bool operator !=(AppId_t x, AppId_t y) { return x.m_AppId != y.m_AppId; }
         public bool Equals(AppId_t other) { return m_AppId == other.m_AppId; }
         public override bool Equals(object other) { return other is AppId_t && Equals((AppId_t)other); }
         public override int GetHashCode() { return m_AppId.GetHashCode(); }
@@ -30,11 +26,8 @@ namespace Steamworks
     {
         public ulong m_GameID;
 
-        public CGameID(ulong gameID) { m_GameID = gameID; }
         public CGameID(AppId_t appId) { m_GameID = appId.m_AppId; }
 
-        public AppId_t AppID() { return new AppId_t((uint)(m_GameID & 0xFFFFFF)); }
-        public static explicit operator ulong(CGameID that) { return that.m_GameID; }
         public override string ToString() { return m_GameID.ToString(); }
     }
 
@@ -102,8 +95,6 @@ namespace Steamworks
 
     public struct GlobalStatsReceived_t
     {
-        public ulong m_nGameID;
-        public EResult m_eResult;
     }
 
     public struct RemoteStorageFileWriteAsyncComplete_t

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Animator and ParticleSystem. No clips or particles run; the
-// animator keeps the parameters set on it and a particle system keeps its play state.
+// animator keeps the parameters set on it.
 using System;
 using System.Collections.Generic;
 
@@ -11,11 +11,9 @@ namespace UnityEngine
         // Bools and triggers share one table, as in Unity; a trigger stays set until reset.
         [NonSerialized] Dictionary<string, bool> bools;
         [NonSerialized] Dictionary<string, int> ints;
-        [NonSerialized] Dictionary<string, float> floats;
 
         Dictionary<string, bool> Bools { get { if (bools == null) bools = new Dictionary<string, bool>(); return bools; } }
         Dictionary<string, int> Ints { get { if (ints == null) ints = new Dictionary<string, int>(); return ints; } }
-        Dictionary<string, float> Floats { get { if (floats == null) floats = new Dictionary<string, float>(); return floats; } }
 
         public void SetBool(string name, bool value) { Bools[name] = value; }
 
@@ -26,23 +24,8 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { Bools[name] = true; }
-        public void ResetTrigger(string name) { Bools[name] = false; }
 
         public void SetInteger(string name, int value) { Ints[name] = value; }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return Ints.TryGetValue(name, out value) ? value : 0;
-        }
-
-        public void SetFloat(string name, float value) { Floats[name] = value; }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return Floats.TryGetValue(name, out value) ? value : 0f;
-        }
     }
 
     public enum ParticleSystemStopBehavior
@@ -53,11 +36,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        [NonSerialized] bool playing;
         public float time;
-
-        public bool isPlaying { get { return playing; } }
-        public bool isStopped { get { return !playing; } }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren)
         {
@@ -67,9 +46,9 @@ namespace UnityEngine
 
         public void Play() { Play(true); }
 
+        // There are no particles to emit.
         public void Play(bool withChildren)
         {
-            foreach (ParticleSystem ps in Systems(withChildren)) ps.playing = true;
         }
 
         public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
@@ -77,10 +56,7 @@ namespace UnityEngine
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
             foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.playing = false;
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) ps.time = 0f;
-            }
         }
 
         // There are no live particles to remove.

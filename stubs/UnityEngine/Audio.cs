@@ -8,9 +8,6 @@ namespace UnityEngine
         [SerializeField] int channels_ = 1;
         [SerializeField] int frequency_ = 44100;
 
-        public int samples { get { return samples_; } }
-        public int channels { get { return channels_; } }
-        public int frequency { get { return frequency_; } }
         public float length { get { return frequency_ > 0 ? (float)samples_ / frequency_ : 0f; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the camera, with real perspective and orthographic projection
-// between world, viewport and screen space. Nothing is drawn.
+// from world to viewport space. Nothing is drawn.
 using System;
 
 namespace UnityEngine
@@ -18,8 +18,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture;
         public DepthTextureMode depthTextureMode;
@@ -44,10 +42,7 @@ namespace UnityEngine
         float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
-        public int pixelWidth { get { return (int)(rect.width * TargetWidth); } }
-        public int pixelHeight { get { return (int)(rect.height * TargetHeight); } }
-
-        // Width over height of the view; a value set here holds until ResetAspect.
+        // Width over height of the view; a value set here holds.
         public float aspect
         {
             get
@@ -57,11 +52,6 @@ namespace UnityEngine
                 return h > 0f ? rect.width * TargetWidth / h : 1f;
             }
             set { fixedAspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            fixedAspect = 0f;
         }
 
         // Half sizes of the view at depth 1 (perspective) or overall (orthographic).
@@ -77,36 +67,6 @@ namespace UnityEngine
             float halfWidth = halfHeight * aspect;
             if (halfHeight == 0f || halfWidth == 0f) return new Vector3(0.5f, 0.5f, local.z);
             return new Vector3(0.5f + 0.5f * local.x / halfWidth, 0.5f + 0.5f * local.y / halfHeight, local.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float halfHeight = HalfHeightAt(position.z);
-            float halfWidth = halfHeight * aspect;
-            Vector3 local = new Vector3((position.x - 0.5f) * 2f * halfWidth, (position.y - 0.5f) * 2f * halfHeight, position.z);
-            return transform.position + transform.rotation * local;
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            return new Vector3((rect.x + position.x * rect.width) * TargetWidth, (rect.y + position.y * rect.height) * TargetHeight, position.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            float w = rect.width * TargetWidth;
-            float h = rect.height * TargetHeight;
-            return new Vector3(w > 0f ? (position.x - rect.x * TargetWidth) / w : 0f, h > 0f ? (position.y - rect.y * TargetHeight) / h : 0f, position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            return ViewportToScreenPoint(WorldToViewportPoint(position));
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(ScreenToViewportPoint(position));
         }
     }
 }

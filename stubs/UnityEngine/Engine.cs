@@ -31,7 +31,6 @@ namespace UnityEngine
 
         // Runs every [RuntimeInitializeOnLoadMethod]: BeforeSceneLoad ones, then the first scene's
         // load (if one is named), then the rest.
-        public static void Boot() { Boot(null); }
         public static void Boot(string firstScene)
         {
             try { Assembly.Load("Assembly-CSharp"); } catch (Exception) { }

@@ -5,22 +5,11 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public class BaseEventData
-    {
-        public bool used;
-
-        public void Use()
-        {
-            used = true;
-        }
-    }
-
     public interface IEventSystemHandler
     {
     }
 
     public interface ICancelHandler : IEventSystemHandler
     {
-        void OnCancel(BaseEventData eventData);
     }
 }

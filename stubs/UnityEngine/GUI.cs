@@ -11,7 +11,6 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public GUIStyleState normal = new GUIStyleState();
         public GUIStyleState active = new GUIStyleState();
         public bool wordWrap;
         public float fixedWidth;

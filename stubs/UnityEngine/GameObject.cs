@@ -38,7 +38,6 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
 
-        public Scene scene { get { return new Scene(SceneData); } }
         internal SceneData SceneData { get { return transform.root.gameObject.ownScene; } }
         // Whether the engine runs this object's messages: it is in a scene that has finished loading.
         internal bool IsLive { get { SceneData s = SceneData; return !destroyed && !destroying && s != null && !s.building; } }
@@ -61,8 +60,6 @@ namespace UnityEngine
             m_ActiveSelf = value;
             Engine.ActivityChanged(this, was);
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
@@ -113,13 +110,6 @@ namespace UnityEngine
                 if (c is T && !c.destroyed) list.Add((T)(object)c);
             return list.ToArray();
         }
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
-            return list.ToArray();
-        }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -146,7 +136,6 @@ namespace UnityEngine
             T[] all = GetComponentsInParent<T>(false);
             return all.Length > 0 ? all[0] : default(T);
         }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
@@ -156,9 +145,6 @@ namespace UnityEngine
         }
 
         // Calls the named method, at any visibility, on every MonoBehaviour of this object.
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;

@@ -8,21 +8,18 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         static Vector3 mouse;
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static Vector3 mousePosition { get { return mouse; } }
         // The text typed since the last frame ("\n" for Return), as the engine reports it.
         public static string inputString { get; private set; } = "";
 
-        // Presses or releases a key; the change shows as GetKeyDown/GetKeyUp during the next frame.
+        // Presses or releases a key; a press shows as GetKeyDown during the next frame.
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && held.Add(key)) down.Add(key);
-            else if (!pressed && held.Remove(key)) up.Add(key);
+            else if (!pressed) held.Remove(key);
         }
 
         public static void SetMousePosition(Vector3 position) { mouse = position; }
@@ -30,7 +27,7 @@ namespace UnityEngine
         // Types text; it shows in inputString during the next frame.
         public static void SetInputString(string text) { inputString += text; }
 
-        internal static void EndFrame() { down.Clear(); up.Clear(); inputString = ""; }
+        internal static void EndFrame() { down.Clear(); inputString = ""; }
         internal static void Reset() { held.Clear(); EndFrame(); mouse = Vector3.zero; }
     }
 

@@ -59,10 +59,6 @@ namespace UnityEngine
         }
 
         public int length { get { return m_Curve.Count; } }
-        public Keyframe this[int index] { get { return m_Curve[index]; } }
-
-        public WrapMode preWrapMode { get { return m_PreInfinity; } set { m_PreInfinity = value; } }
-        public WrapMode postWrapMode { get { return m_PostInfinity; } set { m_PostInfinity = value; } }
 
         // Inserts the key in time order; -1 when a key already sits at that time.
         public int AddKey(Keyframe key)
@@ -88,21 +84,6 @@ namespace UnityEngine
             m_Curve[i] = new Keyframe(time, value, slope, slope);
             return i;
         }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            Keyframe old = m_Curve[index];
-            m_Curve.RemoveAt(index);
-            int i = AddKey(key);
-            if (i < 0)
-            {
-                m_Curve.Insert(index, old);
-                return index;
-            }
-            return i;
-        }
-
-        public void RemoveKey(int index) { m_Curve.RemoveAt(index); }
 
         public float Evaluate(float time)
         {
@@ -147,11 +128,6 @@ namespace UnityEngine
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
         }
     }
 }

@@ -104,11 +104,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddForceAtPosition(Vector3 force, Vector3 position)
-        {
-            AddForceAtPosition(force, position, ForceMode.Force);
-        }
-
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
         {
             if (isKinematic) return;
@@ -164,11 +159,6 @@ namespace UnityEngine
         public void WakeUp()
         {
             sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return sleeping;
         }
 
         public Vector3 GetPointVelocity(Vector3 worldPoint)
@@ -302,7 +292,6 @@ namespace UnityEngine
         public Vector3 normal;
         public Collider thisCollider;
         public Collider otherCollider;
-        public float separation;
     }
 
     public class Collision
@@ -318,11 +307,6 @@ namespace UnityEngine
         {
             get { return collider != null ? collider.gameObject : null; }
         }
-
-        public Transform transform
-        {
-            get { return rigidbody != null ? rigidbody.transform : (collider != null ? collider.transform : null); }
-        }
     }
 
     public struct RaycastHit
@@ -331,21 +315,6 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
-
-        public Rigidbody rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
-        public Transform transform
-        {
-            get
-            {
-                if (collider == null) return null;
-                Rigidbody body = collider.attachedRigidbody;
-                return body != null ? body.transform : collider.transform;
-            }
-        }
     }
 
     public static class Physics
@@ -455,11 +424,6 @@ namespace UnityEngine
                 }
             }
             return hits.ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -606,14 +570,6 @@ namespace UnityEngine
         public static bool DeliverTriggerStay(Collider trigger, Collider other)
         {
             return DeliverTriggerMessage("OnTriggerStay", trigger, other);
-        }
-
-        public static bool DeliverTriggerExit(Collider trigger, Collider other)
-        {
-            if (trigger == null || other == null) return false;
-            Send(trigger, "OnTriggerExit", other);
-            Send(other, "OnTriggerExit", trigger);
-            return true;
         }
     }
 }

@@ -137,32 +137,23 @@ namespace UnityEngine
         public bool HasProperty(string name) { return properties.values.ContainsKey(name); }
 
         public void SetColor(string name, Color value) { properties.Set(name, value); }
-        public void SetColor(int nameID, Color value) { properties.Set(Shader.NameOf(nameID), value); }
         public Color GetColor(string name) { return properties.Get(name, new Color(0f, 0f, 0f, 0f)); }
         public void SetFloat(string name, float value) { properties.Set(name, value); }
-        public void SetFloat(int nameID, float value) { properties.Set(Shader.NameOf(nameID), value); }
-        public float GetFloat(string name) { return properties.Get(name, 0f); }
-        public void SetVector(string name, Vector4 value) { properties.Set(name, value); }
         public void SetVector(int nameID, Vector4 value) { properties.Set(Shader.NameOf(nameID), value); }
         public Vector4 GetVector(string name) { return properties.Get(name, Vector4.zero); }
         public void SetTexture(string name, Texture value) { properties.Set(name, value); }
         public Texture GetTexture(string name) { return properties.Get<Texture>(name, null); }
 
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 
     public class MaterialPropertyBlock
     {
         internal readonly ShaderProperties properties = new ShaderProperties();
 
-        public bool isEmpty { get { return properties.values.Count == 0; } }
         public void Clear() { properties.values.Clear(); }
         public void SetFloat(string name, float value) { properties.Set(name, value); }
-        public float GetFloat(string name) { return properties.Get(name, 0f); }
         public void SetVector(string name, Vector4 value) { properties.Set(name, value); }
-        public Vector4 GetVector(string name) { return properties.Get(name, Vector4.zero); }
     }
 
     public class Texture : Object
@@ -185,14 +176,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth;
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            width_ = width;
-            height_ = height;
-            this.depth = depth;
-        }
     }
 
     public class Sprite : Object
@@ -231,26 +214,7 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
         public Bounds bounds;
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0)
-            {
-                bounds = new Bounds(Vector3.zero, Vector3.zero);
-                return;
-            }
-            Vector3 lo = vertices[0];
-            Vector3 hi = vertices[0];
-            foreach (Vector3 v in vertices)
-            {
-                lo = Vector3.Min(lo, v);
-                hi = Vector3.Max(hi, v);
-            }
-            bounds = new Bounds((lo + hi) * 0.5f, hi - lo);
-        }
     }
 
     public class MeshFilter : Component
@@ -264,7 +228,6 @@ namespace UnityEngine
         [SerializeField] Material[] sharedMaterials_ = new Material[0];
         // Materials this renderer copied for itself or was handed through material/materials.
         [NonSerialized] HashSet<Material> owned = new HashSet<Material>();
-        [NonSerialized] MaterialPropertyBlock block;
 
         public bool enabled
         {
@@ -341,18 +304,6 @@ namespace UnityEngine
         public void GetPropertyBlock(MaterialPropertyBlock properties)
         {
             properties.Clear();
-            if (block != null) properties.properties.CopyFrom(block.properties);
-        }
-
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            if (properties == null)
-            {
-                block = null;
-                return;
-            }
-            block = new MaterialPropertyBlock();
-            block.properties.CopyFrom(properties.properties);
         }
 
         // Extent of what is drawn, in the object's own space.
@@ -393,8 +344,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public bool useWorldSpace = true;
-        public float startWidth = 1f;
-        public float endWidth = 1f;
         [SerializeField] Vector3[] positions = new Vector3[] { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
         public int positionCount
@@ -446,7 +395,6 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time = 5f;
         public float startWidth = 1f;
         public float endWidth = 1f;
 
@@ -463,7 +411,6 @@ namespace UnityEngine
         public int fontSize;
         public float characterSize = 1f;
         public TextAnchor anchor = TextAnchor.UpperLeft;
-        public Font font;
 
         // A plain metric: one em is a tenth of characterSize per font point (13 when 0), a glyph
         // advances half an em and a line is one em high.

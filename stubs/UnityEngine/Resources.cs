@@ -16,7 +16,6 @@ namespace UnityEngine
         public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes, string name) { data = bytes; this.name = name; }
 
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
         public string text
         {
             get

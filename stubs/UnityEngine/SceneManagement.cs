@@ -27,14 +27,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded { get { return data != null && data.loaded; } }
         public bool IsValid() { return data != null && data.valid; }
 
-        public GameObject[] GetRootGameObjects()
-        {
-            if (!isLoaded) throw new ArgumentException("The scene is not loaded.");
-            return data.roots.ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other).handle == handle; }
         public override int GetHashCode() { return handle; }
     }
@@ -77,7 +69,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(() => LoadNow(sceneName, mode));
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();

@@ -11,10 +11,8 @@ namespace UnityEngine
         public static float time { get { return (float)(Engine.inFixedStep ? fixedTimeD : frameTime); } }
         public static float deltaTime { get { return Engine.inFixedStep ? fixedDeltaTime : frameDelta; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)fixedTimeD; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
         public static float unscaledTime { get { return (float)unscaledTimeD; } }
-        public static float realtimeSinceStartup { get { return (float)unscaledTimeD; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 

@@ -63,8 +63,6 @@ namespace UnityEngine
             Vector3 q = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
             return m_Parent == null ? q : m_Parent.TransformVector(q);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         static Vector3 DivideScale(Vector3 v, Vector3 s)
         {

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         [NonSerialized] float alpha = 1f;
 
-        public float GetAlpha() { return alpha; }
         public void SetAlpha(float value) { alpha = value; }
     }
 
@@ -162,7 +161,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content;
         public float verticalNormalizedPosition;
     }
 
