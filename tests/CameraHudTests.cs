@@ -328,8 +328,12 @@ public class CameraHudTests : MatchWorld
         // fans split evenly at the start, wear their team's colour and turn toward the ball
         Assert.Equal(2, fans.Count(f => f.GetTeamIdx() == 0));
         Assert.Equal(Keep.teams[1].GetTeamColor(0), fans.Single(f => f.name == "fan3").GetComponent<MeshRenderer>().material.color);
+        Settle();
+        ball.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePosition;
+        ball.transform.position = new Vector3(20, 1, 0);
         Vector3 before = fans[0].transform.forward;
         Engine.StepSeconds(1f);
+        ball.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
         Assert.True(Vector3.Angle(before, fans[0].transform.forward) > 5f, fans[0].transform.forward.ToString());
 
         // a red goal: the crowd swings to red, the pistons fire and the dial turns to red's side

@@ -113,6 +113,7 @@ namespace UnityEngine
             pendingStart.Clear();
             pendingDestroys.Clear();
             Time.Reset();
+            Random.Reset();
             Input.Reset();
             Resources.Reset();
             Screen.Reset();

@@ -8,6 +8,9 @@ namespace UnityEngine
         private static int s_Seed = Environment.TickCount;
         private static System.Random s_Rng = new System.Random(s_Seed);
 
+        // A fresh world (Engine.Reset) draws the same numbers each time.
+        internal static void Reset() { s_Rng = new System.Random(0); }
+
         // [0, 1] with both ends reachable.
         public static float value { get { return s_Rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
