@@ -33,8 +33,6 @@ public abstract class MatchWorld : World
 
     protected MatchWorld()
     {
-        rwLoadingScreen.IsLoading = false;
-        rwLoadingScreen.nextScene = string.Empty;
         ModelPrefab = BuildModel();
         PlayerPrefab = BuildPlayer("PlayerAvatar", false);
         AIPlayerPrefab = BuildPlayer("PlayerAIAvatar", true);
