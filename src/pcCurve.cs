@@ -36,6 +36,9 @@ public class pcCurve : MonoBehaviour
 	protected float m_lastT = -1.0f;
 	protected Vector3 m_lastTPosition = Vector3.zero;
 	protected Quaternion m_lastTRotation = Quaternion.identity;
+	// where the curve stood for that result: a moved curve computes again
+	protected Vector3 m_lastCurvePosition = Vector3.zero;
+	protected Quaternion m_lastCurveRotation = Quaternion.identity;
 
 	
 	// Drawing the gizmo curve
@@ -109,10 +112,12 @@ public class pcCurve : MonoBehaviour
 	{
 		t = Mathf.Clamp(t, 0f, 1f);
 
-		// Skipped when t equals the cached t and when there are no points, so the cache then keeps
-		// its previous result.
-		if( t != m_lastT && m_points.Count > 0)
+		// Skipped when t and the curve's pose equal the cached ones and when there are no points,
+		// so the cache then keeps its previous result.
+		if( (t != m_lastT || transform.position != m_lastCurvePosition || transform.rotation != m_lastCurveRotation) && m_points.Count > 0)
 		{
+			m_lastCurvePosition = transform.position;
+			m_lastCurveRotation = transform.rotation;
 			List<Vector3> tmpPoints = new List<Vector3>();
 			List<Quaternion> tmpRots = new List<Quaternion>();
 

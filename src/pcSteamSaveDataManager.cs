@@ -204,7 +204,8 @@ public class pcSteamSaveDataManager : rwSaveDataManager
 
         if (remoteFileCount > 0)
         {
-            for (int i = 0; i < remoteFileCount; i++)
+            // backwards, as each delete shrinks the list
+            for (int i = remoteFileCount - 1; i >= 0; i--)
             {
                 int fileSize = 0;
                 string file = SteamRemoteStorage.GetFileNameAndSize(i, out fileSize);

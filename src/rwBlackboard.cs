@@ -196,7 +196,7 @@ public class rwBlackboard : MonoBehaviour
 					break;
 				case "String":
 					Debug.Log("\t\tConverting: " + (string)t[key]);
-					SetValue(key, typeof(string), t[key]);
+					SetValue(key, typeof(string), (string)t[key]);
 					break;
 				case "Vector2":
 					Debug.Log("\t\tConverting: " + (string)t[key]);

@@ -44,6 +44,11 @@ public class rwPauseManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		// leaving the scene while paused resumes what outlives it (rwGlobal)
+		if (isPaused)
+		{
+			CompletePause(false);
+		}
 		if (instance == this)
 		{
 			instance = null;

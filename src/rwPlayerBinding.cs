@@ -2,10 +2,10 @@
  * Connects a player's controller to its rwPlayer. Each frame it reads the sticks into a move and
  * an aim direction and hands both to the player's active <rwPlayerBinding,rwPlayer> rule, which
  * moves and aims the player. Jump and dash run the model's actions by index, Throw throws the held
- * item, and Use is sent every frame while held (the jetpack burns fuel that way) with a stop on
- * release. The actions come from SetPlayerActions or, failing that, from the game input layer by
- * player id. While that layer cannot receive, or the player's input is fully restricted, no
- * buttons are acted on and the sticks read as zero.
+ * item, PlayCard plays the top card of the hand, and Use is sent every frame while held (the
+ * jetpack burns fuel that way) with a stop on release. The actions come from SetPlayerActions
+ * or, failing that, from the game input layer by player id. While that layer cannot receive, or
+ * the player's input is fully restricted, no buttons are acted on and the sticks read as zero.
  */
 using UnityEngine;
 using Rewired;
@@ -114,6 +114,22 @@ public class rwPlayerBinding : MonoBehaviour
         aimDir = new Vector3(playerActions.AimXAxis, 0f, playerActions.AimYAxis);
     }
 
+    // Plays the top card of the hand through the hand, and the player's dias shows it.
+    protected void PlayTopCard()
+    {
+        rwPlayerPersistance persistance = player.GetPersistantPlayer();
+        rwSlapCard card = (persistance && persistance.cardHand) ? persistance.cardHand.GetTopCard() : null;
+        if (card && rwGameMode.Instance && rwGameMode.Instance.ScoreKeeper)
+        {
+            string cardName = card.cardName.text;
+            if (persistance.cardHand.PlaySpecificCard(card.cardId, player, rwGameMode.Instance.ScoreKeeper) &&
+                player.team && player.team.diasDict.ContainsKey(player.playerId))
+            {
+                player.team.GetDias(player.playerId).SetCardPlayed(cardName);
+            }
+        }
+    }
+
     // Performs the button actions for this frame.
     protected virtual void UpdateActions()
     {
@@ -139,6 +155,10 @@ public class rwPlayerBinding : MonoBehaviour
         if (device.GetButtonDown("Throw"))
         {
             player.ThrowItem();
+        }
+        if (device.GetButtonDown("PlayCard"))
+        {
+            PlayTopCard();
         }
         if (device.GetButton("Use"))
         {

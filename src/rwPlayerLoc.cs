@@ -26,6 +26,15 @@ public class rwPlayerLoc : rwPositionUILoc {
         }
     }
 
+    // a marker that goes while it lingers takes its timer with it
+    void OnDestroy()
+    {
+        if (rwPersistanceManager.Instance)
+        {
+            ClearLingerTimer();
+        }
+    }
+
     protected override void OnOffscreenChanged()
     {
         base.OnOffscreenChanged();

@@ -34,7 +34,16 @@ public class rwStaticLoading : MonoBehaviour
             {
                 if (pooledObjects[i] != null)
                 {
-                    Destroy(pooledObjects[i]);
+                    // an rwBase goes through its own destroy path (a ball leaves the score keeper)
+                    rwBase baseObj = pooledObjects[i].GetComponent<rwBase>();
+                    if (baseObj)
+                    {
+                        baseObj.DestroySelf();
+                    }
+                    else
+                    {
+                        Destroy(pooledObjects[i]);
+                    }
                 }
             }
             pooledObjects.Clear();

@@ -193,6 +193,7 @@ public class ArenaTests : MatchWorld
         d.cardType = Kid(dias, "card", typeof(SpriteRenderer));
         d.cardCount = Kid(dias, "count", typeof(TextMesh)).GetComponent<TextMesh>();
         d.cardBlink = Kid(dias, "blink", typeof(rwEyeBlink)).GetComponent<rwEyeBlink>();
+        d.cardPlayedPrefab = SpeechPrefab();
         mode.GetComponent<rwGameMode>().teamManagerPrefab.GetComponent<rwTeam>().playerDiasPrefab = dias;
         PlayerPrefab.AddComponent<rwPlayerUIComponent>();
         rwFeildEye eye = null;
@@ -247,5 +248,16 @@ public class ArenaTests : MatchWorld
         Humans[0].DrawCard(Mode.Deck.ForceDrawCardInternal("pick_up_ball"));
         Engine.Step();
         Assert.Equal("1", redDias.cardCount.text);
+
+        // the card played from the hand by the player's button shows on the dias
+        Assert.True(StepUntil(() => Keep.IsPlaying, 10f));
+        Rewired.ReInput.ConnectJoystick(Humans[0].PlayerID, "pad0");
+        Rewired.Player pad = Rewired.ReInput.players.GetPlayer(Humans[0].PlayerID);
+        pad.SetButton("PlayCard", true);
+        Engine.Step();
+        pad.SetButton("PlayCard", false);
+        Engine.Step();
+        Assert.Equal("0", redDias.cardCount.text);
+        Assert.Contains(Object.FindObjectsOfType<rwCardNameDisplay>(), b => b.textMesh.text == "Hands On" && b.transform.position == redDias.cardType.transform.position);
     }
 }

@@ -103,6 +103,16 @@ public class CameraHudTests : MatchWorld
         Vector3 onRail = gameCamera.transform.position;
         Assert.True(onRail.z > -30f && onRail.y < 15f, onRail.ToString());
 
+        // once fully zoomed in, play on the right carries the camera along the rail to the right
+        rwGameCameraRail rail = Object.FindObjectOfType<rwGameCameraRail>();
+        rail.verticalZoomHorizontalMargin = rail.verticalZoomVerticalMargin = -1f;
+        float zoom = -1f;
+        Assert.True(StepUntil(() => zoom == (zoom = rail.verticalSet), 10f));
+        foreach (rwPlayerPersistance p in Humans) p.CurrentPlayer.transform.position = new Vector3(15, 0, 0);
+        WaitForBall().transform.position = new Vector3(15, 1, 0);
+        Engine.StepSeconds(2f);
+        Assert.True(rail.horizontalSet > 0.6f && gameCamera.transform.position.x > 4f, gameCamera.transform.position.ToString());
+
         // pause: the camera turns to the scoreboard, and back on resume
         PressEscape();
         Assert.True(rwPauseManager.IsPaused);

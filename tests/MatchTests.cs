@@ -83,10 +83,14 @@ public class MatchTests : MatchWorld
     {
         StartMatch(Victoryball(goal: 1), 2, 0);
         DeliverIntoGoal(WaitForBall(), Humans[0].CurrentPlayer, 1);
-        Assert.True(StepUntil(() => rwCamera.ActiveInstance is rwEndOfMatchCamera, 8));
-        Assert.Equal(1, Humans[0].GetEventGameTotal(rwEventType.WIN));
-        Assert.True(StepUntil(() => SceneManager.GetActiveScene().name == "mapselect", 15));
+        string log = Logged(() =>
+        {
+            Assert.True(StepUntil(() => rwCamera.ActiveInstance is rwEndOfMatchCamera, 8));
+            Assert.Equal(1, Humans[0].GetEventGameTotal(rwEventType.WIN));
+            Assert.True(StepUntil(() => SceneManager.GetActiveScene().name == "mapselect", 15));
+        });
         Assert.False(Humans[0].IsInGame);
+        Assert.DoesNotContain("Exception", log);
     }
 
     // the dodgeball items: the laser fence between two nodes and the magnet each player gets

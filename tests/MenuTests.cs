@@ -420,6 +420,15 @@ public class MenuTests : World
         Input.SetInputString("TogglePause\n");
         Engine.Step();
         Assert.True(rwPauseManager.IsPaused);
+
+        // quitting from the pause menu leaves nothing that outlives the scene suspended
+        RegisterLoadingScene();
+        rwLoadSceneUI toModeSelect = UI<rwLoadSceneUI>("modeSelect", pauseMenu.transform);
+        toModeSelect.sceneToLoad = rwLoadScene.MODE_SELECT;
+        toModeSelect.Notify();
+        Engine.StepSeconds(2f);
+        Assert.Equal("mapselect", SceneManager.GetActiveScene().name);
+        Assert.True(rwPersistanceManager.Global().DeltaTime > 0f);
         AssertRanClean();
     }
 

@@ -173,9 +173,18 @@ public class PlayerTests : MatchWorld
         Assert.True(pickup == null);
         Assert.Equal(1, Humans[0].cardHand.GetCardCount());
 
-        // played from the hand: the rule takes over its pair for the card's 15 s, then the default returns
-        Assert.True(Humans[0].cardHand.PlaySpecificCard("pick_up_ball", p, Keep));
+        // the pad's PlayCard does nothing while the score keeper takes no cards
+        Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
+        Keep.SetIsPlaying(false);
+        Press(pad, "PlayCard");
+        Assert.Equal(1, Humans[0].cardHand.GetCardCount());
+        Keep.SetIsPlaying(true);
+
+        // played from the hand: the player calls it out, and the rule takes over its pair for the
+        // card's 15 s, then the default returns
+        Press(pad, "PlayCard");
         Assert.Equal(0, Humans[0].cardHand.GetCardCount());
+        Assert.Contains(Object.FindObjectsOfType<rwCardNameDisplay>(), b => b.textMesh.text == "Hands On!");
         Assert.True(rules.IsRuleActive("rwPlayerPickupBallRule"));
         Assert.False(rules.IsRuleActive("rwPlayerKickBallRule"));
         Engine.StepSeconds(16f);

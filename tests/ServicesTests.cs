@@ -131,6 +131,13 @@ public class ServicesTests : World
         byte[] body = File.ReadAllBytes(Path.Combine(DataPath, "cloud", "Player1"));
         string base64 = new BinaryReader(new MemoryStream(body)).ReadString();
         Assert.Equal(6, JSONNode.LoadFromBase64(base64)["score"].AsInt);
+
+        // the cheat clears every cloud file
+        rwPersistanceManager.GetSDM().GetSaveFileAsync("Player2", (ok, file) => file.SetAsInt("score", 1));
+        rwPersistanceManager.GetSDM().SaveAll();
+        Assert.True(SteamRemoteStorage.GetFileCount() >= 3);
+        Manager<rwCheatManager>().ClearAllSaveFiles("");
+        Assert.Equal(0, SteamRemoteStorage.GetFileCount());
     }
 
     [Fact]
@@ -388,6 +395,7 @@ public class ServicesTests : World
         board.InitValue("flag", true, v => { });
         board.InitValue("aim", new Vector2(1.5f, -2f), v => { });
         board.InitValue("speed", 2.5f, v => { });
+        board.InitValue("ball_appearance", "ball_spiked", v => { });
         string oldDataPath = Engine.DataPath;
         Engine.DataPath = DataPath;
         Directory.CreateDirectory(Path.Combine(DataPath, "Resources", "RuleConfig"));
@@ -399,6 +407,7 @@ public class ServicesTests : World
             board.SetValue("flag", false);
             board.SetValue("aim", Vector2.zero);
             board.SetValue("speed", 0f);
+            board.SetValue("ball_appearance", "");
             global.LoadAll(DataPath);
         }
         finally { Engine.DataPath = oldDataPath; }
@@ -406,6 +415,7 @@ public class ServicesTests : World
         Assert.True(board.GetValue("flag", false));
         Assert.Equal(new Vector2(1.5f, -2f), board.GetValue("aim", Vector2.zero));
         Assert.Equal(2.5f, board.GetValue("speed", 0f));
+        Assert.Equal("ball_spiked", board.GetValue("ball_appearance", ""));
         JSONNode config = JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Resources", "RuleConfig", "Config.json")));
         Assert.Equal("30", config["config"][0]["Int32"][0]["inactive_card_spawn_seconds"].Value);
         Assert.Equal(30, rwGlobalConfig.Instance.RegisterAndReceiveConfig<int>("inactive_card_spawn_seconds", 99));

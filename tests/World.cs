@@ -48,6 +48,17 @@ public abstract class World : IDisposable
         Engine.Step();
     }
 
+    // what the game logs while the action runs
+    protected static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     protected static T Manager<T>() where T : Component
     {
         return rwPersistanceManager.Instance.GetComponent<T>();
