@@ -46,11 +46,13 @@ public class rwBuildStringUI : MonoBehaviour
 
         if (globalSaveData.GetAsInt(rwGlobalSaveData.lastPlayedMajor) <= rwBuildNotification.GetMajorNum())
         {
+            bool isNewer = globalSaveData.GetAsInt(rwGlobalSaveData.lastPlayedMajor) < rwBuildNotification.GetMajorNum();
             globalSaveData.SetAsInt(rwGlobalSaveData.lastPlayedMajor, rwBuildNotification.GetMajorNum());
-            if (globalSaveData.GetAsInt(rwGlobalSaveData.lastPlayedMinor) <= rwBuildNotification.GetMinorNum())
+            if (isNewer || globalSaveData.GetAsInt(rwGlobalSaveData.lastPlayedMinor) <= rwBuildNotification.GetMinorNum())
             {
+                isNewer = isNewer || globalSaveData.GetAsInt(rwGlobalSaveData.lastPlayedMinor) < rwBuildNotification.GetMinorNum();
                 globalSaveData.SetAsInt(rwGlobalSaveData.lastPlayedMinor, rwBuildNotification.GetMinorNum());
-                if (globalSaveData.GetAsInt(rwGlobalSaveData.lastPlayedIteration) < rwBuildNotification.GetIterNum())
+                if (isNewer || globalSaveData.GetAsInt(rwGlobalSaveData.lastPlayedIteration) < rwBuildNotification.GetIterNum())
                 {
                     globalSaveData.SetAsInt(rwGlobalSaveData.lastPlayedIteration, rwBuildNotification.GetIterNum());
                     if (newText && !isFirstTimePlayed)
