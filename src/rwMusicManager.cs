@@ -60,10 +60,10 @@ public class rwMusicManager : MonoBehaviour
     }
 
     public void PlayMusicImmediate( AudioClip pending ){
-        // Asking for the clip that is already loaded does nothing, so it keeps playing. Otherwise
+        // Asking for the clip that is already playing does nothing, so it keeps playing. Otherwise
         // the queue is replaced and the source is stopped, so Update starts the new clip on the
         // next frame.
-        if ( pending != musicSource.clip ){
+        if ( pending != musicSource.clip || !musicSource.isPlaying ){
             clips.Clear();
             clips.Enqueue( pending );
             musicSource.Stop();
@@ -72,6 +72,7 @@ public class rwMusicManager : MonoBehaviour
 
     public void QueueMusic( AudioClip pending ){
         clips.Enqueue( pending );
+        musicSource.loop = false;
     }
 
     void Update()
