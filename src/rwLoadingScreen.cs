@@ -211,7 +211,7 @@ public class rwLoadingScreen : MonoBehaviour {
 
             // UnloadSceneAsync may return before UnloadSceneAsync finishes executing, so
             // don't switch the loading flag until all levels have been unloaded.
-            if (IsLoading == true && bShouldUnloadWipeScreen == true)
+            if (IsLoading == true && (bShouldUnloadWipeScreen == true || bShouldUpdate == false))
             {
                 SetLoading(false);
             }
