@@ -163,9 +163,9 @@ public class rwGlobalConfig
 			case "Single":
 				return new SimpleJSON.JSONData(((float)data).ToString());
 			case "Vector3":
-				return new SimpleJSON.JSONData(((Vector3)data).ToString());
+				return new SimpleJSON.JSONData(((Vector3)data).ToString("F9"));
 			case "Vector2":
-				return new SimpleJSON.JSONData(((Vector2)data).ToString());
+				return new SimpleJSON.JSONData(((Vector2)data).ToString("F9"));
 			case "Boolean":
 				return new SimpleJSON.JSONData(((bool)data).ToString());
 			case "String":
