@@ -176,6 +176,13 @@ public class ServicesTests : World
         build.newText = DropText("new");
         Engine.Step(3);
         Assert.Equal("", build.newText.GetText());
+
+        WriteData("build_info", "{\"major\":2,\"minor\":0,\"iteration\":0,\"platform\":0}");
+        Restart();
+        build = DropText("build").gameObject.AddComponent<rwBuildStringUI>();
+        build.newText = DropText("new");
+        Engine.Step(3);
+        Assert.Equal("*NEW!*", build.newText.GetText());
     }
 
     [Fact]
@@ -291,6 +298,15 @@ public class ServicesTests : World
         Assert.True(source.loop);
         music.SetContext(rwMusicContext.IN_GAME);
         Assert.False(source.isPlaying);
+        music.SetContext(rwMusicContext.MAIN_MENU);
+        Engine.Step();
+        music.SetContext(rwMusicContext.IN_GAME);
+        music.SetContext(rwMusicContext.MAIN_MENU);
+        Engine.Step();
+        Assert.True(source.isPlaying);
+        music.QueueMusic(field);
+        Engine.StepSeconds(1.1f);
+        Assert.Same(field, source.clip);
 
         rwSettingsManager.Settings.ToggleSetting(rwGlobalSettings.enable_music);
         music.SetContext(rwMusicContext.MENUS);
@@ -403,6 +419,7 @@ public class ServicesTests : World
         {
             rwGlobalConfig.Instance.LoadInConfigValues();
             Assert.Equal(30, rwGlobalConfig.Instance.RegisterAndReceiveConfig<int>("inactive_card_spawn_seconds", 99));
+            rwGlobalConfig.Instance.RegisterAndReceiveConfig<Vector3>("offset", new Vector3(1.25f, -0.05f, 3f));
             global.SaveAll(DataPath);
             board.SetValue("flag", false);
             board.SetValue("aim", Vector2.zero);
@@ -418,6 +435,7 @@ public class ServicesTests : World
         Assert.Equal("ball_spiked", board.GetValue("ball_appearance", ""));
         JSONNode config = JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Resources", "RuleConfig", "Config.json")));
         Assert.Equal("30", config["config"][0]["Int32"][0]["inactive_card_spawn_seconds"].Value);
+        Assert.Equal(new Vector3(1.25f, -0.05f, 3f), rwGlobalConfig.GetObject(typeof(Vector3), config["config"][2]["Vector3"][0]["offset"].Value));
         Assert.Equal(30, rwGlobalConfig.Instance.RegisterAndReceiveConfig<int>("inactive_card_spawn_seconds", 99));
 
         // A board of its own copies the global values under their types.
