@@ -131,7 +131,7 @@ public class rwGameCamera : rwCamera
 		{
 			SetCameraState(rwGameCameraState.UNPAUSING);
 		}
-		else if (cameraState == rwGameCameraState.IN_GAME)
+		else if (bSuspend && (cameraState == rwGameCameraState.IN_GAME || cameraState == rwGameCameraState.UNPAUSING))
 		{
 			SetCameraState(rwGameCameraState.PAUSING);
 		}

@@ -149,6 +149,20 @@ public class CameraHudTests : MatchWorld
         Assert.True(StepUntil(() => !rwPauseManager.IsTransitioning, 3f));
         Assert.False(rwPauseManager.IsPaused);
         Assert.True(gameCamera.IsLookingAtFeild());
+
+        // paused again (the overlay, the cheat) while the camera still turns back, then resumed
+        PressEscape();
+        Engine.StepSeconds(1.2f);
+        PressEscape();
+        Engine.Step();
+        rwPauseManager.Pause(true);
+        Engine.StepSeconds(1.2f);
+        Assert.True(gameCamera.IsLookingAtScoreboard());
+        rwPauseManager.Pause(false);
+        Assert.True(StepUntil(() => !rwPauseManager.IsTransitioning, 3f));
+        Engine.StepSeconds(1.2f);
+        Assert.True(gameCamera.IsLookingAtFeild());
+        Assert.True(gameCamera.IsCameraActive());
     }
 
     [Fact]
