@@ -53,11 +53,16 @@ public class rwPickDisplay : MonoBehaviour
         else if(picks.Count < picksText.Count)
         {
             // Trims from the end, destroying each surplus child: 5 children for 3 picks removes
-            // the children at 4 and then 3.
+            // the children at 4 and then 3. The children left are rewritten, as a pick removed
+            // from the start or middle shifts the rest.
             for(int i = picksText.Count - 1; i >= picks.Count; --i)
             {
                 picksText[i].RemovePick();
                 picksText.RemoveAt(i);
+            }
+            for(int i = 0; i < picksText.Count; ++i)
+            {
+                picksText[i].SetPick(picks[i]);
             }
         }
 

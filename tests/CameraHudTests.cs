@@ -292,6 +292,15 @@ public class CameraHudTests : MatchWorld
         Assert.Equal(Keep.teams[0].GetTeamColor(0), emote.colorImageRef.color);
         Assert.NotNull(emote.emoteImageRef.sprite);
         Assert.True(StepUntil(() => !emote.gameObject.activeSelf, 3f));
+
+        // a pick list: removing the first pick shifts the others up
+        rwPickDisplay picks = Kid(null, "picks", typeof(RectTransform), typeof(rwPickDisplay)).GetComponent<rwPickDisplay>();
+        picks.pickTextPrefab = DropText(null, "pick").gameObject;
+        picks.pickTextPrefab.AddComponent<rwPickText>();
+        picks.SetPick(0, "A"); picks.SetPick(1, "B"); picks.SetPick(2, "C");
+        picks.RemovePick(0);
+        Engine.Step();
+        Assert.Equal(new[] { "B", "C" }, picks.GetComponentsInChildren<rwPickText>().Select(p => p.GetComponent<Text>().text));
     }
 
     static T Piece<T>(string name, Vector3 at, params System.Type[] extra) where T : Component
