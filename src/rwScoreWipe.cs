@@ -7,7 +7,7 @@ using UnityEngine;
 public class rwScoreWipe : MonoBehaviour
 {
     public rwUIDropText flavorText;
-    private rwUISetToColorScheme bgColor;
+    public rwUISetToColorScheme bgColor;
 
     public void SetFlavorText(string inFlavorText)
     {
