@@ -103,7 +103,7 @@ public class rwGameCamera : rwCamera
 			pauseTransitionTime = 0;
 			cameraState = state;
 
-			if (cameraState == rwGameCameraState.PAUSING)
+			if (cameraState == rwGameCameraState.PAUSING && IsLookingAtFeild())
 			{
 				originalDirection = selfCamera.transform.forward;
 			}

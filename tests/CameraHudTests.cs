@@ -143,6 +143,7 @@ public class CameraHudTests : MatchWorld
         BuildFieldExtras = CameraField;
         StartMatch(Victoryball(typeof(rwFeildIntroState)), 2, 0);
         Assert.True(StepUntil(() => Keep.IsPlaying, 8f));
+        Vector3 fieldForward = gameCamera.transform.forward;
         PressEscape();
         Engine.StepSeconds(0.3f);
         PressEscape();
@@ -163,6 +164,8 @@ public class CameraHudTests : MatchWorld
         Engine.StepSeconds(1.2f);
         Assert.True(gameCamera.IsLookingAtFeild());
         Assert.True(gameCamera.IsCameraActive());
+        gameCamera.ResetCamera(); // as the next round's reset does
+        Assert.True(Near(gameCamera.transform.forward, fieldForward, 0.01f), gameCamera.transform.forward.ToString());
     }
 
     [Fact]
