@@ -101,13 +101,15 @@ public class rwPhysicsController : MonoBehaviour {
             if (maxVelocityMagNextStep > 0) {
                 if (actingRigidbody.velocity.magnitude > maxVelocityMagNextStep) {
                     actingRigidbody.velocity = (actingRigidbody.velocity / actingRigidbody.velocity.magnitude) * maxVelocityMagNextStep;
-                    maxVelocityMagNextStep = 0f;
                 }
+                maxVelocityMagNextStep = 0f;
             }
             if (wipeNextFixedUpdate || autoWipeAfterFixed) {
                 Reset();
+                wipeNextFixedUpdate = false;
             }
             if (addForceNextFrame) {
+                addForceNextFrame = false;
                 acceleration = nextFrameAcceleration;
                 force = nextFrameForce;
                 impulse = nextFrameImpulse;
@@ -120,7 +122,7 @@ public class rwPhysicsController : MonoBehaviour {
     public void Bump(Vector3 bumpForce, bool ignoreMass = false) {
         Reset();
         WipeAfterNext();
-        AddForce(bumpForce * (ignoreMass ? actingRigidbody.mass : 1.0f), ForceMode.VelocityChange, true);
+        AddForce(bumpForce, ForceMode.VelocityChange, true);
     }
 
     public void FindRigidbody() {
