@@ -371,7 +371,7 @@ public class rwBall : rwCharacter {
             BallSurfaceStay();
             rwRuleTemplate<rwBall, rwSurface> rule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwSurface>();
             if ( rule != null ) {
-                rule.InteractCollisionEnter( this, b1.GetContainedObject<rwSurface>(), other );
+                rule.InteractCollisionStay( this, b1.GetContainedObject<rwSurface>(), other );
             }
         }
 
@@ -519,7 +519,9 @@ public class rwBall : rwCharacter {
     }
 
     public override void Teleport( Vector3 newPosition ) {
-        ballTrail.Clear();
+        if (ballTrail != null) {
+            ballTrail.Clear();
+        }
         base.Teleport( newPosition );
     }
 
