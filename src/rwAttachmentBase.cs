@@ -124,7 +124,7 @@ public class rwAttachmentBase : rwBase
 
 	public virtual GameObject UnattachFromObject()
 	{
-		if (attachedObject && transform.parent != null)
+		if (attachedObject)
 		{
 			transform.SetParent(null);
 			attachedObject = null;

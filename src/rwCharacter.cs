@@ -246,6 +246,7 @@ public class rwCharacter : rwBase {
         foreach (KeyValuePair<string, rwAttachPoint> attachPoint in attachPoints) {
             attachPoint.Value.RemoveAllAttachments();
         }
+        attachements.Clear();
         RecalculateMods();
     }
     #endregion
