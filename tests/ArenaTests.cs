@@ -51,6 +51,10 @@ public class ArenaTests : MatchWorld
         Engine.Step(2);
         Assert.True(bumper.animator.GetBool("hit"));
         Assert.True(ball.GetComponent<Rigidbody>().velocity.x > 5f, ball.GetComponent<Rigidbody>().velocity.ToString());
+        // the bumper's speed cap is for the next step only: a later push is not held to it
+        ball.AddForce(Vector3.right * 30f, ForceMode.VelocityChange);
+        Engine.Step(2);
+        Assert.True(ball.GetComponent<Rigidbody>().velocity.x > 30f, ball.GetComponent<Rigidbody>().velocity.ToString());
 
         // buzz saw: its damage plane (a child collider) relays the hit and the ball is thrown off
         GameObject sawGo = new GameObject("saw");
@@ -66,6 +70,22 @@ public class ArenaTests : MatchWorld
         Physics.DeliverCollision(ball2.GetComponent<Collider>(), planeCol, new Vector3(0, 0, 11), Vector3.forward);
         Engine.Step(2);
         Assert.True(ball2.GetComponent<Rigidbody>().velocity.z > 5f, ball2.GetComponent<Rigidbody>().velocity.ToString());
+        // a bump that ignores mass gives a heavy ball the bump's own speed
+        ball2.GetComponent<Rigidbody>().mass = 4f;
+        ball2.Bump(Vector3.up * 3f, true);
+        Engine.Step(3);
+        Assert.Equal(3f, ball2.GetComponent<Rigidbody>().velocity.y, 1);
+        // held forces (no wipe after each step) keep acting after one wipe and one next-step force
+        rwBall ball5 = Ball(new Vector3(0, 0, 30));
+        Engine.Step();
+        rwPhysicsController held = ball5.PhysicsController;
+        held.autoWipeAfterFixed = false;
+        held.WipeAfterNext();
+        held.AddForce(Vector3.right, ForceMode.VelocityChange, true);
+        Engine.Step(2);
+        held.AddForce(Vector3.up * 10f, ForceMode.Acceleration);
+        Engine.Step(5);
+        Assert.True(held.Velocity.y > 0.5f, held.Velocity.ToString());
 
         // portal: what enters one pipe leaves the other, pushed out, and the exit burps
         rwPortal a = Portal("portal_a", new Vector3(-20, 0, 0));
@@ -84,6 +104,13 @@ public class ArenaTests : MatchWorld
         Physics.DeliverTrigger(b.GetComponent<Collider>(), ball3.GetComponent<Collider>());
         Engine.Step();
         Assert.Equal(20f, ball3.transform.position.x, 0);
+        // a ball with no trail goes through as well
+        rwBall bare = Ball(new Vector3(-20, 0, -1));
+        bare.ballTrail = null;
+        Engine.Step();
+        Physics.DeliverTrigger(a.GetComponent<Collider>(), bare.GetComponent<Collider>());
+        Engine.Step(2);
+        Assert.Equal(20f, bare.transform.position.x, 0);
 
         // air vent: what stays over it is pushed up
         GameObject ventGo = new GameObject("vent");

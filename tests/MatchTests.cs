@@ -196,6 +196,8 @@ public class MatchTests : MatchWorld
         t.trophyHitTrigger = "hit";
         t.characterReticlePrefab = Kid(null, "Reticle", typeof(rwCharacterReticle));
         mode.trophyPrefab = trophy;
+        ItemPrefabs.Add(Kid(null, "Head", typeof(rwAttachmentBase)));
+        ItemPrefabs[0].GetComponent<rwAttachmentBase>().attachementName = "Head";
         StartMatch(prefab, 2, 0);
         Assert.True(StepUntil(() => Object.FindObjectOfType<rwTrophy>() != null, 5));
         rwTrophy dropped = Object.FindObjectOfType<rwTrophy>();
@@ -206,6 +208,18 @@ public class MatchTests : MatchWorld
         Assert.True(StepUntil(() => Mode.WinCondition.IsGameOver(), 4));
         Assert.Equal(2, Keep.teams[1].Score);
         Assert.Equal(0, Keep.teams[1].GetTeamPlace());
+        // let go of, the trophy no longer follows its holder
+        rwPlayer holder = Humans[1].CurrentPlayer;
+        dropped.UnattachFromObject();
+        holder.transform.position += Vector3.right * 5;
+        Engine.Step(2);
+        Assert.True(Mathf.Abs(holder.transform.position.x - dropped.transform.position.x) > 2f, dropped.transform.position.ToString());
+        // stripped of its attachments, a player can be given the same one again
+        rwPlayer other = Humans[0].CurrentPlayer;
+        other.AddAttachment("Head");
+        other.RemoveAllAttachments();
+        other.AddAttachment("Head");
+        Assert.True(other.HasAttachement("Head"));
     }
 
     [Fact]
