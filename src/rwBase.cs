@@ -187,7 +187,7 @@ public class rwBase : MonoBehaviour
                 rules = rwParent.GetComponents<ruleBase>();
 
             } else {
-                rules = rwGlobal.Instance.GetComponents<ruleBase>();
+                rules = rwGlobal.Instance ? rwGlobal.Instance.GetComponents<ruleBase>() : new ruleBase[0];
             }
             for (int i = 0; i < rules.Length; ++i) {
                 // The component is created from the runtime type, and its name and active flag are
@@ -300,10 +300,9 @@ public class rwBase : MonoBehaviour
     public virtual Vector3 GetExtents() {
         Collider collider = gameObject.GetComponent<Collider>();
         if (collider) {
-            // The collider's world-space extents are multiplied by localScale per axis. For
-            // example, extents (0.5, 1, 0.5) with scale (2, 2, 2) give (1, 2, 1). With no collider
-            // the result is Vector3.one.
-            return new Vector3(collider.bounds.extents.x * transform.localScale.x, collider.bounds.extents.y * transform.localScale.y, collider.bounds.extents.z * transform.localScale.z);
+            // The collider's world-space extents, which already include the scale. With no
+            // collider the result is Vector3.one.
+            return collider.bounds.extents;
         }
 
         return Vector3.one;
