@@ -32,6 +32,6 @@ public class rwHeightManager : MonoBehaviour {
 	}
 
 	public void SetColor(Color inCol) {
-		heightRenderer.material.SetColor("Main Color", inCol);
+		heightRenderer.material.SetColor("_Color", inCol);
 	}
 }
