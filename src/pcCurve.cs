@@ -178,9 +178,13 @@ public class pcCurve : MonoBehaviour
 	public void RemovePoint()
 	{
 		pcCurvePoint lp = GetLastPoint();
-		// The point leaves the list at once, while Destroy only removes its object at frame end.
+		// The point leaves the list at once; in play Destroy removes its object at frame end, outside
+		// play it goes at once.
 		m_points.Remove(lp);
-		Destroy(lp.gameObject);
+		if( Application.isPlaying )
+			Destroy(lp.gameObject);
+		else
+			DestroyImmediate(lp.gameObject);
 	}
 
 	public void ClearPoints()
@@ -244,7 +248,7 @@ public class pcCurve : MonoBehaviour
 		if( m_points.Contains(toRemove) )
 		{
 			m_points.Remove(toRemove);
-			// Unlike RemovePoint(), this destroys the object at once.
+			// Unlike RemovePoint() in play, this destroys the object at once.
 			DestroyImmediate(toRemove.gameObject);
 		}
 	}

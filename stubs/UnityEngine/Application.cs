@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Application (paths, quitting, screenshots) and Debug (log output to
-// the console).
+// Stand-in for the Unity engine: Application (play state, paths, quitting, screenshots) and Debug
+// (log output to the console).
 using System;
 using System.IO;
 
@@ -7,6 +7,8 @@ namespace UnityEngine
 {
     public static class Application
     {
+        // The host only runs the game, never an editor.
+        public static bool isPlaying { get { return true; } }
         public static string dataPath { get { return Engine.DataPath; } }
         public static string persistentDataPath
         {
