@@ -30,30 +30,34 @@ public class rwJSONObj
     }
 
     /// <summary>
-    /// Replaces the data of this json object with the given data.
+    /// Replaces the data of this json object with the given data; keeps the old data and returns false when it is not valid.
     /// </summary>
     public bool ReplaceDataWithBase64(string base64Str)
     {
-        nodeData = JSONNode.LoadFromBase64(base64Str);
+        JSONNode node = JSONNode.LoadFromBase64(base64Str);
         //wading into error territory - needed something that was predictable
-        if(nodeData == null)
+        if(node == null)
         {
             Debug.LogErrorFormat("rwJSON - ERR: '{0}' WAS NOT VALID BASE64 JSON", base64Str);
+            return false;
         }
+        nodeData = node;
         return true;
     }
 
     /// <summary>
-    /// Replaces the data of this json object with the given data.
+    /// Replaces the data of this json object with the given data; keeps the old data and returns false when it is not valid.
     /// </summary>
     public bool ReplaceDataWithPlainText(string jsonStr)
     {
-        nodeData = JSON.Parse(jsonStr);
+        JSONNode node = JSON.Parse(jsonStr);
         //wading into error territory - needed something that was predictable
-        if (nodeData == null)
+        if (node == null)
         {
             Debug.LogErrorFormat("rwJSON - ERR: '{0}' WAS NOT VALID JSON", jsonStr);
+            return false;
         }
+        nodeData = node;
         return true;
     }
 

@@ -132,6 +132,19 @@ public class ServicesTests : World
         string base64 = new BinaryReader(new MemoryStream(body)).ReadString();
         Assert.Equal(6, JSONNode.LoadFromBase64(base64)["score"].AsInt);
 
+        // A cloud file not in base64 reads as empty; one gone before its read starts is answered as failed.
+        string cloud = Path.Combine(DataPath, "cloud");
+        using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(cloud, "Player3")))) w.Write("{\"score\":3}");
+        File.Copy(Path.Combine(cloud, "Player1"), Path.Combine(cloud, "Player4"));
+        rwJSONObj plain = null;
+        bool? gone = null;
+        rwPersistanceManager.GetSDM().GetSaveFileAsync("Player3", (ok, file) => plain = file);
+        rwPersistanceManager.GetSDM().GetSaveFileAsync("Player4", (ok, file) => gone = ok);
+        File.Delete(Path.Combine(cloud, "Player4"));
+        for (int i = 0; i < 5 && gone == null; i++) Engine.Step();
+        Assert.Equal(0, plain.GetAsInt("score"));
+        Assert.False(gone);
+
         // the cheat clears every cloud file
         rwPersistanceManager.GetSDM().GetSaveFileAsync("Player2", (ok, file) => file.SetAsInt("score", 1));
         rwPersistanceManager.GetSDM().SaveAll();
