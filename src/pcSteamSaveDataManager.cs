@@ -345,12 +345,21 @@ public class pcSteamSaveDataManager : rwSaveDataManager
             Debug.LogErrorFormat("File not found by steam: {0}", asyncLoadQueue[0].fileName);
         }
 
-        //Remove it from the queue on failure if the file read is not valid
+        //Remove it from the queue on failure if the file read is not valid, tell its callers and load up the next
         if (!bSetupSuccessfully)
         {
             string lostFile = asyncLoadQueue[0].fileName;
+            OnSaveFileLoaded lostCallback = asyncLoadQueue[0].callback;
             asyncLoadQueue.RemoveAt(0);
             Debug.LogErrorFormat("FileReadAsync failed - aborting load of {0} - {1} file(s) left in queue", lostFile, asyncLoadQueue.Count);
+            if (lostCallback != null)
+            {
+                lostCallback(false, null);
+            }
+            if (asyncLoadQueue.Count >= 1)
+            {
+                CloudStartReadFileAsync();
+            }
         }
 
         return bSetupSuccessfully;
