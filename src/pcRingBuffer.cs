@@ -10,6 +10,7 @@ public class pcRingBuffer<T>
 {
     protected int bufferSize;
     protected int currentIndex;
+    protected int itemCount;
     private T[] buffer;
 	
     public pcRingBuffer(int size)
@@ -28,11 +29,19 @@ public class pcRingBuffer<T>
             currentIndex = 0;
         }
         buffer[currentIndex] = item;
+        if( itemCount < bufferSize )
+        {
+            itemCount++;
+        }
     }
  
     public T Pop()
     {
-        return buffer[currentIndex--];
+        T item = buffer[currentIndex];
+        itemCount--;
+        // step back, wrapping to the end while older items remain
+        currentIndex = itemCount == 0 ? -1 : (currentIndex + bufferSize - 1) % bufferSize;
+        return item;
     }
  
     public T Peek()
