@@ -188,8 +188,7 @@ public class pcSteamSaveDataManager : rwSaveDataManager
 
         if(jsonFile.HasUnsavedChanges())
         {
-            CloudSaveAsync(jsonFile);
-            changesSaved = true;
+            changesSaved = CloudSaveAsync(jsonFile);
         }
 
         return changesSaved;

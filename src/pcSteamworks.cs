@@ -203,6 +203,7 @@ public class pcSteamworks : pcPlatformServices
             Debug.LogFormat("Attempting to wipe achievement {0}", ((pcAchievements)i).ToString());
             SteamUserStats.ClearAchievement(((pcAchievements)i).ToString());
         }
+        SteamUserStats.StoreStats();
     }
 
     override public void DebugUnlockAllAchievements()
