@@ -57,6 +57,7 @@ public class rwBuzzSaw : rwCharacter
 			if(col.contacts[i].thisCollider == sawCollider)
 			{
 				SubObjectCollisionEnter(affectedBase, col);
+				break;
 			}
 		}
 		

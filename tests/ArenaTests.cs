@@ -86,6 +86,15 @@ public class ArenaTests : MatchWorld
         held.AddForce(Vector3.up * 10f, ForceMode.Acceleration);
         Engine.Step(5);
         Assert.True(held.Velocity.y > 0.5f, held.Velocity.ToString());
+        // a hit reporting two contact points on the blade throws the ball off once
+        rwBuzzSaw saw = sawGo.GetComponent<rwBuzzSaw>();
+        saw.maxBumpVelocityMag = 100f;
+        rwBall ball6 = Ball(new Vector3(3, 0, 10));
+        Engine.Step();
+        ContactPoint onBlade = new ContactPoint { point = new Vector3(2, 0, 10), thisCollider = saw.sawCollider };
+        sawGo.SendMessage("OnCollisionEnter", new Collision { collider = ball6.GetComponent<Collider>(), contacts = new[] { onBlade, onBlade } }, SendMessageOptions.DontRequireReceiver);
+        Engine.Step(2);
+        Assert.Equal(saw.bumpForce, ball6.GetComponent<Rigidbody>().velocity.x, 1);
 
         // portal: what enters one pipe leaves the other, pushed out, and the exit burps
         rwPortal a = Portal("portal_a", new Vector3(-20, 0, 0));
