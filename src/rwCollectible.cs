@@ -10,7 +10,7 @@ public class rwCollectible : rwBase
     {
         rwBase otherBase = col.gameObject.GetComponent<rwBase>();
 
-        if(otherBase.HasContainedType<rwPlayer>() && !hasBeenCollected)
+        if(otherBase != null && otherBase.HasContainedType<rwPlayer>() && !hasBeenCollected)
         {
             OnCollect(otherBase.GetContainedObject<rwPlayer>());
         }

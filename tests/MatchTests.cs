@@ -169,6 +169,9 @@ public class MatchTests : MatchWorld
         };
         StartMatch(BuildMode<rwCollectablesGameMode>("Collectables", "rwWC_TimeLimit", new string[0], typeof(rwVictoryBallState), typeof(rwVictoryBallGameOverState)), 1, 1);
         rwCollectible collectible = Object.FindObjectOfType<rwCollectible>();
+        // a wall, which has no game script, is only touched
+        Collider wall = new GameObject("wall").AddComponent<BoxCollider>();
+        Assert.DoesNotContain("Exception", Logged(() => Physics.DeliverCollision(collectible.GetComponent<Collider>(), wall, collectible.transform.position, Vector3.up)));
         Physics.DeliverCollision(collectible.GetComponent<Collider>(), Humans[0].CurrentPlayer.GetComponent<Collider>(), collectible.transform.position, Vector3.up);
         Engine.Step(2);
         Assert.Null(Object.FindObjectOfType<rwCollectible>());
