@@ -49,7 +49,7 @@ public class rwJetpack : rwPickup
     void Update () 
 	{
         UpdatePickup(DeltaTime);
-        if(jetpackUseTimeCurrent <= 0.0f && jetpackRechargeTimeCurrent > 0.0f)
+        if(jetpackUseTimeCurrent < jetpackUseTimeMax && jetpackRechargeTimeCurrent > 0.0f)
         {
             jetpackRechargeTimeCurrent -= DeltaTime;
         }

@@ -141,7 +141,7 @@ public class rwSlugger : rwPickup
                 return;
             }
 
-            if (asPlayer.TeamId != originator.TeamId)
+            if (originator != null && asPlayer.TeamId != originator.TeamId)
             {
                 asPlayer.TakeDamage(damageToDeal, originator, false);
                 asPlayer.IncrementEvent(rwEventType.HIT_BY_BAT);
@@ -169,8 +169,6 @@ public class rwSlugger : rwPickup
 
         if (isHeld == false) { return;  }
 
-        base.OnPickupCollisionEnter(obj, col);
-
         if (obj.PhysicsController != null)
         {
             moveAmount.Normalize();
@@ -187,7 +185,7 @@ public class rwSlugger : rwPickup
 
     public override void OnPlayerInteract(rwPlayer inUser)
     {
-        base.OnPlayerInteract(user);
+        base.OnPlayerInteract(inUser);
         autoSwingTime = autoSwingMaxTime;
         user = inUser;
 

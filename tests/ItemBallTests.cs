@@ -152,11 +152,13 @@ public class ItemBallTests : MatchWorld
         magnet.activationParticles = Kid(magnet.gameObject, "particles");
         magnet.magnetPullMaxDistance = 3f;
         ItemPrefab<rwCowcatcher>().pushForceScalar = 10f;
+        ItemPrefab<rwJetpack>();
         Start(2, 0);
         rwPlayer p = Stand(Humans[0], -1), enemy = Stand(Humans[1], 1);
         Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
 
         // the slugger's auto-swing turns the holder's aim; swinging, it hurts an enemy it meets
+        rwBall struck = WaitForBall();
         bat = Give<rwSlugger>(p);
         Aim(p, Vector3.right);
         p.UseItem();
@@ -168,6 +170,10 @@ public class ItemBallTests : MatchWorld
         Assert.Equal(health - 6f, enemy.characterHealth, 2);
         Assert.Equal(1L, Humans[1].GetEventGameTotal(rwEventType.HIT_BY_BAT));
         Assert.Equal(1L, Humans[0].GetEventGameTotal(rwEventType.HIT_OTHER_WITH_BAT));
+        // a ball the held bat strikes (through the ball-pickup rule) counts its holder's touch once
+        int touches = struck.GetNumPlayersTouched;
+        bat.OnPickupCollisionEnter(struck, new Collision { contacts = new[] { new ContactPoint { point = bat.transform.position } } });
+        Assert.Equal(touches + 1, struck.GetNumPlayersTouched);
 
         // the mace swings the same way
         Engine.StepSeconds(1f);
@@ -224,6 +230,29 @@ public class ItemBallTests : MatchWorld
         Engine.Step();
         Assert.Equal(denial.bounceForce, Vector3.Dot(ball.GetComponent<Rigidbody>().velocity, away.normalized), 1);
         Assert.True(shield.GetComponent<MeshRenderer>().material.GetVector("_Pos_0").w > 0f);
+
+        // the jetpack, let go before its fuel runs out, fills up again
+        p.ThrowItem();
+        rwJetpack jet = Give<rwJetpack>(p);
+        jet.jetParticles = jet.gameObject.AddComponent<ParticleSystem>();
+        Animator jetAnim = jet.GetComponentInChildren<Animator>();
+        pad.SetButton("Use", true);
+        Engine.StepSeconds(0.6f);
+        pad.SetButton("Use", false);
+        Engine.StepSeconds(2f);
+        pad.SetButton("Use", true);
+        Engine.StepSeconds(0.6f);
+        jetAnim.SetBool("active", false);
+        Engine.Step(2);
+        pad.SetButton("Use", false);
+        Assert.True(jetAnim.GetBool("active"));
+
+        // a bat nobody has held is only touched by a player, where no rule picks it up
+        rwSlugger loose = rwStaticLoading.SpawnItem("rwSlugger", enemy.transform.position + Vector3.back).GetComponent<rwSlugger>();
+        Engine.Step();
+        ruleBase pickupRule = rwGlobal.RuleMaster.GetRuleTemplate<rwPlayer, rwPickup>();
+        pickupRule.isActive = false;
+        Assert.DoesNotContain("Exception", Logged(() => Touch(enemy, loose, Vector3.forward)));
     }
 
     // a ball class that hails: its speech display prefab and one phrase
