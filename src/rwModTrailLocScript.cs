@@ -8,10 +8,10 @@ using UnityEngine;
 public class rwModTrailLocScript : MonoBehaviour {
 
     // Determines how much the trail should be offset from the arming actor
-    float armLengthOffset;
+    public float armLengthOffset;
 
     // Determines how much the trail spiral should be offset on the y axis, from the arming actor
-    float verticalOffset;
+    public float verticalOffset;
 
 	// Update is called once per frame
 	void Update ()
