@@ -106,7 +106,7 @@ public class rwSubtleColorMixer : MonoBehaviour {
 
         if (colorVector.x + colorVector.y + colorVector.z >= maxColorStrength)
         {
-            colorVector = colorVector.normalized * maxColorStrength;
+            colorVector *= maxColorStrength / (colorVector.x + colorVector.y + colorVector.z);
             // bounce along tangent
             deltaDir = Vector3.Reflect(deltaDir, -colorVector.normalized);
             AddDeltaSpice(0.01f);
