@@ -23,7 +23,7 @@ public class rwEffectMovement : MonoBehaviour
     {
         /// <summary>
         /// Longest of the four lists, counted after Start appends the rest pose; Update ends
-        /// playback once the step index passes it.
+        /// playback once the step index reaches it.
         /// </summary>
         public int maxList = 0;
         public List<Vector3> positionsList = new List<Vector3>();
@@ -208,9 +208,9 @@ public class rwEffectMovement : MonoBehaviour
 
                 effectListIndex++;
 
-                // Once the index exceeds maxList, the object stays at its last pose and the next
+                // Once the index reaches maxList, the object stays at its last pose and the next
                 // Update may start a queued effect.
-                if (effectListIndex > currentEffect.maxList)
+                if (effectListIndex >= currentEffect.maxList)
                 {
                     isPlayEffect = false;
                     effectListIndex = 0;

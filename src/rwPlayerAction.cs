@@ -52,8 +52,8 @@ public class rwPlayerAction : MonoBehaviour
 			// the inspector default.
 			actingOn.board.InitValue<float>(this.GetType ().ToString () + "_duration", duration, DurationChanged);
 			actingOn.board.InitValue<float>(this.GetType ().ToString () + "_cooldown", cooldown, CooldownChanged);
+			hasRegistered = true;
 		}
-		hasRegistered = true;
 	}
 
 	public virtual void UnRegister()

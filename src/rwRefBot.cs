@@ -44,7 +44,7 @@ public class rwRefBot : rwCharacter
 
 	protected virtual float GetOscillationValue()
 	{
-		float oscillationValue = oscillateMax * (Mathf.Sin((2.0F * Mathf.PI) * oscillationsPerSecond * oscillationPeriod + DeltaTime) - Mathf.Sin((2.0F * Mathf.PI) * oscillationsPerSecond * oscillationPeriod));
+		float oscillationValue = oscillateMax * (Mathf.Sin((2.0F * Mathf.PI) * oscillationsPerSecond * (oscillationPeriod + DeltaTime)) - Mathf.Sin((2.0F * Mathf.PI) * oscillationsPerSecond * oscillationPeriod));
 		oscillationPeriod += DeltaTime;
 
 		if (oscillationPeriod >= (1F / oscillationsPerSecond))
