@@ -957,7 +957,7 @@ public class rwPlayer : rwCharacter
 		base.Drop(releaseForce, false);
 		foreach(KeyValuePair<string, rwAttachPoint> entry in attachPoints)
 		{
-			for (int i = 0; i < entry.Value.attachedObjects.Count; ++i)
+			for (int i = entry.Value.attachedObjects.Count - 1; i >= 0; --i)
 			{
 				rwAttachmentBase attachment = entry.Value.attachedObjects[i];
 				if ((attachment.doesAttachmentFallOff && !playerInitiated) || (playerInitiated && attachment.canBeThrown))

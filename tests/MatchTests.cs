@@ -223,6 +223,12 @@ public class MatchTests : MatchWorld
         other.RemoveAllAttachments();
         other.AddAttachment("Head");
         Assert.True(other.HasAttachement("Head"));
+        // a drop lets go of every attachment that falls off, two on one point too
+        dropped.doesAttachmentFallOff = true;
+        dropped.AttachToObject(other);
+        other.GetAttachPoint("Head").attachedObjects[0].doesAttachmentFallOff = true;
+        other.Drop(Vector3.zero);
+        Assert.Empty(other.GetAttachPoint("Head").attachedObjects);
     }
 
     [Fact]
