@@ -878,7 +878,7 @@ public class rwGameMode : MonoBehaviour {
 
         if (persistance != null) {
 
-            SpawnPlayer(persistance, PlayerSpawnCallback, delay + playerRespawnDelay);
+            SpawnPlayer(persistance, PlayerSpawnCallback, delay);
             persistance.SetIsInGame(true);
 
         }

@@ -149,13 +149,14 @@ public class PlayerTests : MatchWorld
         Assert.True(p.IsStunned());
         Assert.Equal(60L, Bots[0].GetEventGameTotal(rwEventType.DAMAGE_DEALT));
 
-        // a second hit kills: the avatar goes, and the mode spawns a new one
+        // a second hit kills: the avatar goes, and the mode spawns a new one after the post-death time and the 3 s respawn delay
+        Mode.AdjustSetting(rwGlobalSettings.spawn_delay, 30f);
         Engine.Step(60);
         go.GetComponent<Rigidbody>().velocity = Vector3.left;
         Physics.DeliverCollision(spike.GetComponent<Collider>(), p.GetComponent<Collider>(), go.transform.position, Vector3.right);
         Assert.Equal(1L, Humans[0].GetEventGameTotal(rwEventType.DEATH));
         Assert.True(StepUntil(() => p == null, 5f));
-        Assert.True(StepUntil(() => Humans[0].HasCurrentPlayer && Humans[0].CurrentPlayer != p, 10f));
+        Assert.True(StepUntil(() => Humans[0].HasCurrentPlayer && Humans[0].CurrentPlayer != p, 5f));
     }
 
     [Fact]
