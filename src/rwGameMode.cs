@@ -990,6 +990,7 @@ public class rwGameMode : MonoBehaviour {
             if (!ballIndicators[i].HasLinkedTranslator) {
                 ballIndicators[i].SetLinkedTranslator(ballObj.UITranslator);
                 ballObj.SetUIPositionIndicator(ballIndicators[i]);
+                ballObj.PhysicsController.ModMass(BallWeightMod);
                 return;
             }
         }

@@ -74,8 +74,11 @@ public class MatchTests : MatchWorld
     {
         StartMatch(Victoryball(), 2, 0);
         rwBall first = WaitForBall();
+        Mode.AdjustSetting(rwGlobalSettings.ball_weight_mod, 5f);
         first.DestroySelf();
         Assert.True(StepUntil(() => Keep.balls.Count > 0 && Keep.balls[0] != first && Keep.IsPlaying, 10));
+        // the next ball takes the freed marker and still the doubled ball weight
+        Assert.Equal(2f, Keep.balls[0].PhysicsController.GetMass(), 3);
     }
 
     [Fact]
