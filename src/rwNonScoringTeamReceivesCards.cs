@@ -9,13 +9,13 @@ public class rwNonScoringTeamReceivesCards : rwRuleTemplate<rwScoreKeep, rwSlapD
         int scoringTeamID = to.GetTeamIdFromPlayerId(ent.playerId);
 
         for (int i = 0; i < to.teams.Count; i++) {
-            if (scoringTeamID == ent.scoringTeamID && to.teams[i].TeamId == scoringTeamID) {
+            if (scoringTeamID == ent.scoringTeamID && to.teams[i].TeamId != scoringTeamID) {
                 List<rwPlayerPersistance> list = to.teams[i].persistanceList;
                 for (int j = 0; j < list.Count; j++) {
                     to.FireSlapCard(to.teams[i].TeamId, from.DrawCard(list[j].CurrentPlayer));
                 }
             }
-            else if (scoringTeamID != ent.scoringTeamID && to.teams[i].TeamId != scoringTeamID) {
+            else if (scoringTeamID != ent.scoringTeamID && to.teams[i].TeamId == scoringTeamID) {
                 List<rwPlayerPersistance> list = to.teams[i].persistanceList;
                 for (int j = 0; j < list.Count; j++) {
                     to.FireSlapCard(to.teams[i].TeamId, from.DrawCard(list[j].CurrentPlayer));

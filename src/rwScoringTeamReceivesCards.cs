@@ -9,7 +9,7 @@ public class rwScoringTeamReceivesCards : rwRuleTemplate<rwScoreKeep, rwSlapDeck
         for (int i = 0; i < to.teams.Count; ++i)
         {
             if (scoringTeamIndex == lastScore.scoringTeamID &&
-                to.teams[i].TeamId != scoringTeamIndex)
+                to.teams[i].TeamId == scoringTeamIndex)
             {
                 List<rwPlayerPersistance> scoringTeamPlayers = to.teams[i].persistanceList;
                 for (int j = 0; j < scoringTeamPlayers.Count; ++j)
@@ -18,7 +18,7 @@ public class rwScoringTeamReceivesCards : rwRuleTemplate<rwScoreKeep, rwSlapDeck
                 }
             }
             else if (scoringTeamIndex != lastScore.scoringTeamID &&
-                to.teams[i].TeamId == scoringTeamIndex)
+                to.teams[i].TeamId != scoringTeamIndex)
             {
                 List<rwPlayerPersistance> scoringTeamPlayers = to.teams[i].persistanceList;
                 for (int j = 0; j < scoringTeamPlayers.Count; ++j)

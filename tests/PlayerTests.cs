@@ -192,5 +192,21 @@ public class PlayerTests : MatchWorld
         Assert.False(rules.IsRuleActive("rwPlayerPickupBallRule"));
         Assert.True(rules.IsRuleActive("rwPlayerKickBallRule"));
         Assert.Null(Keep.playingCard);
+
+        // the who-receives rules after the player's team scores, then after an own goal: the
+        // non-scoring rule deals to the team without the points, the scoring rule to the team with them
+        int CardsDealt(string rule, rwTeam credited)
+        {
+            rules.SetActivateTemplate(rule, 0f);
+            int before = Mode.Deck.GetComponentsInChildren<rwSlapCard>().Length;
+            Mode.OnScore(Humans[0], 1, rwScoreType.BALL_SCORE, credited);
+            Keep.SpawnCards(0);
+            Engine.Step();
+            return Mode.Deck.GetComponentsInChildren<rwSlapCard>().Length - before;
+        }
+        Assert.Equal(0, CardsDealt("rwNonScoringTeamReceivesCards", Keep.teams[0]));
+        Assert.Equal(1, CardsDealt("rwNonScoringTeamReceivesCards", Keep.teams[1]));
+        Assert.Equal(1, CardsDealt("rwScoringTeamReceivesCards", Keep.teams[0]));
+        Assert.Equal(0, CardsDealt("rwScoringTeamReceivesCards", Keep.teams[1]));
     }
 }
