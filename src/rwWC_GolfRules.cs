@@ -13,10 +13,10 @@ public class rwWC_GolfRules : rwRuleTemplate<rwWinCondition, rwScoreKeep>
     }
 
     override public void EndRule(){
-        if(lastGoalProfile != string.Empty){
+        if(lastGoalProfile != null){
             rwPersistanceManager.Global().board.SetValue("goal_profile", lastGoalProfile);
         }
-        if(lastBallAppearance != string.Empty){
+        if(lastBallAppearance != null){
             rwPersistanceManager.Global().board.SetValue("ball_appearance", lastBallAppearance);
         }
     }

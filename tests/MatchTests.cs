@@ -60,6 +60,11 @@ public class MatchTests : MatchWorld
         GameObject prefab = Victoryball("rwWC_TimeLimit");
         prefab.GetComponent<rwGameMode>().maxGameTime = 3;
         StartMatch(prefab, 2, 0);
+        // golf's goal and ball looks go with it when another win rule takes over
+        rwGlobal.RuleMaster.SetActivateTemplate("rwWC_GolfRules", 0f);
+        rwGlobal.RuleMaster.SetActivateTemplate("rwWC_TimeLimit", 0f);
+        Assert.NotEqual("ball_golf", rwPersistanceManager.Global().board.GetValue("ball_appearance", string.Empty));
+        Assert.NotEqual("Golf", rwPersistanceManager.Global().board.GetValue("goal_profile", string.Empty));
         rwBall ball = WaitForBall();
         Assert.True(StepUntil(() => Mode.IsInSuddenDeath, 10));
         Assert.True(rwGlobal.RuleMaster.IsRuleActive("rwWC_SuddenDeath"));
