@@ -197,6 +197,10 @@ public class rwScoreKeep : rwBase
 
 	public void WipeBallTypes()
 	{
+		for (int i = 0; i < ballSpawnInfo.Count; ++i)
+		{
+			board.RemCallback(string.Format("score_keep_spawn_count_{0}", ballSpawnInfo[i].ballPrefab.name), ballSpawnInfo[i].spawnCount, ballSpawnInfo[i].ChangeSpawnCount);
+		}
 		ballSpawnInfo.Clear();
 	}
 	public void SetBallTypes(List<GameObject> ballPrefabs)
