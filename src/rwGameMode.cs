@@ -536,7 +536,7 @@ public class rwGameMode : MonoBehaviour {
 
     public virtual void CheckGameEndAch() {
         if (numTeamsAllowed > 1 && ScoreKeeper.TeamsUnbalanced() && ScoreKeeper.GetMaxTeamSizeDifference() >= 2 &&
-            ScoreKeeper.GetLowTeam().GetFirstPlayer().GetEventGameTotal(rwEventType.WIN) >= 0) {
+            ScoreKeeper.GetLowTeam().GetFirstPlayer().GetEventGameTotal(rwEventType.WIN) > 0) {
             rwPersistanceManager.Achievements.Unlock(pcAchievements.ACH_STR8_UP_SAVAGE);
         }
     }
