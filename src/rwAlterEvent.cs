@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using SimpleJSON;
 
 
@@ -433,7 +434,7 @@ public class rwAlterEvent : MonoBehaviour
     public static Vector2 Vec2FromString(string str)
     {
         MatchCollection numColle = Regex.Matches(str, regexVector);
-        return new Vector2(float.Parse(numColle[0].Value), float.Parse(numColle[1].Value));
+        return new Vector2(float.Parse(numColle[0].Value, CultureInfo.InvariantCulture), float.Parse(numColle[1].Value, CultureInfo.InvariantCulture));
     }
 
     public static Vector3 Vec3FromString(string str)
@@ -441,7 +442,7 @@ public class rwAlterEvent : MonoBehaviour
         try
         {
             MatchCollection numColle = Regex.Matches(str, regexVector);
-            return new Vector3(float.Parse(numColle[0].Value), float.Parse(numColle[1].Value), float.Parse(numColle[2].Value));
+            return new Vector3(float.Parse(numColle[0].Value, CultureInfo.InvariantCulture), float.Parse(numColle[1].Value, CultureInfo.InvariantCulture), float.Parse(numColle[2].Value, CultureInfo.InvariantCulture));
         }
         catch(System.Exception e)
         {
@@ -455,7 +456,7 @@ public class rwAlterEvent : MonoBehaviour
         try
         {
             MatchCollection numColle = Regex.Matches(str, regexVector);
-            return new Color(float.Parse(numColle[0].Value), float.Parse(numColle[1].Value), float.Parse(numColle[2].Value), float.Parse(numColle[3].Value));
+            return new Color(float.Parse(numColle[0].Value, CultureInfo.InvariantCulture), float.Parse(numColle[1].Value, CultureInfo.InvariantCulture), float.Parse(numColle[2].Value, CultureInfo.InvariantCulture), float.Parse(numColle[3].Value, CultureInfo.InvariantCulture));
         }
         catch (System.Exception e)
         {
@@ -466,7 +467,7 @@ public class rwAlterEvent : MonoBehaviour
 
     public static string ProfileStringFromColor(Color color)
     {
-        return string.Format("{0:0.00},{1:0.00},{2:0.00},{3:0.00}",
+        return string.Format(CultureInfo.InvariantCulture, "{0:0.00},{1:0.00},{2:0.00},{3:0.00}",
                     color.r,
                     color.g,
                     color.b,

@@ -243,11 +243,11 @@ public class rwBlackboard : MonoBehaviour
 					val = new JSONData ((bool)value.Value);
 					break;
 				case "Vector3":
-					string vec3 = ((Vector3)value.Value).ToString ();
+					string vec3 = ((Vector3)value.Value).ToString ("F9");
 					val = new JSONData (vec3);
 					break;
 				case "Vector2":
-					string vec2 = ((Vector2)value.Value).ToString ();
+					string vec2 = ((Vector2)value.Value).ToString ("F9");
 					val = new JSONData (vec2);
 					break;
 				case "Color":

@@ -1,5 +1,6 @@
 // Start-up and service jobs (J2-J12) run through the game's own classes on the stand-ins.
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using SimpleJSON;
@@ -425,11 +426,15 @@ public class ServicesTests : World
         board.InitValue("aim", new Vector2(1.5f, -2f), v => { });
         board.InitValue("speed", 2.5f, v => { });
         board.InitValue("ball_appearance", "ball_spiked", v => { });
+        board.InitValue("reach", new Vector3(0.125f, 2f, -3.75f), v => { });
         string oldDataPath = Engine.DataPath;
         Engine.DataPath = DataPath;
         Directory.CreateDirectory(Path.Combine(DataPath, "Resources", "RuleConfig"));
+        CultureInfo culture = CultureInfo.CurrentCulture;
         try
         {
+            // a comma-decimal locale saves and loads the same values
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             rwGlobalConfig.Instance.LoadInConfigValues();
             Assert.Equal(30, rwGlobalConfig.Instance.RegisterAndReceiveConfig<int>("inactive_card_spawn_seconds", 99));
             rwGlobalConfig.Instance.RegisterAndReceiveConfig<Vector3>("offset", new Vector3(1.25f, -0.05f, 3f));
@@ -438,14 +443,16 @@ public class ServicesTests : World
             board.SetValue("aim", Vector2.zero);
             board.SetValue("speed", 0f);
             board.SetValue("ball_appearance", "");
+            board.SetValue("reach", Vector3.zero);
             global.LoadAll(DataPath);
         }
-        finally { Engine.DataPath = oldDataPath; }
+        finally { Engine.DataPath = oldDataPath; CultureInfo.CurrentCulture = culture; }
 
         Assert.True(board.GetValue("flag", false));
         Assert.Equal(new Vector2(1.5f, -2f), board.GetValue("aim", Vector2.zero));
         Assert.Equal(2.5f, board.GetValue("speed", 0f));
         Assert.Equal("ball_spiked", board.GetValue("ball_appearance", ""));
+        Assert.Equal(new Vector3(0.125f, 2f, -3.75f), board.GetValue("reach", Vector3.zero));
         JSONNode config = JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Resources", "RuleConfig", "Config.json")));
         Assert.Equal("30", config["config"][0]["Int32"][0]["inactive_card_spawn_seconds"].Value);
         Assert.Equal(new Vector3(1.25f, -0.05f, 3f), rwGlobalConfig.GetObject(typeof(Vector3), config["config"][2]["Vector3"][0]["offset"].Value));
