@@ -27,6 +27,7 @@ public enum rwAlterType
 }
 
 [RequireComponent(typeof(rwAlterValueHelper), typeof(rwAlterRuleHelper))]
+[RequireComponent(typeof(rwAlterMultHelper))]
 public class rwAlterEvent : MonoBehaviour
 {
     public string alter_name;
@@ -133,7 +134,7 @@ public class rwAlterEvent : MonoBehaviour
             case "MULTIPLIER":
             case "mult":
             case "multiplier":
-                type = rwAlterType.VARIABLE;
+                type = rwAlterType.MULTIPLIER;
                 break;
             case "RULE":
             case "rule":

@@ -208,5 +208,10 @@ public class PlayerTests : MatchWorld
         Assert.Equal(1, CardsDealt("rwNonScoringTeamReceivesCards", Keep.teams[1]));
         Assert.Equal(1, CardsDealt("rwScoringTeamReceivesCards", Keep.teams[0]));
         Assert.Equal(0, CardsDealt("rwScoringTeamReceivesCards", Keep.teams[1]));
+        // a multiplier alter goes to the multiplier helper, which switches on its rule
+        rwAlterEvent mult = new GameObject("mult", typeof(rwAlterEvent)).GetComponent<rwAlterEvent>();
+        mult.SetValues(SimpleJSON.JSON.Parse("{\"alters\":[{\"alter\":\"mult\",\"type\":\"float\",\"alter_name\":\"rwPlayerPickupBallRule\",\"target\":\"all\",\"values\":[\"2\"],\"duration\":\"15\"}]}"));
+        mult.ApplyAlter(p);
+        Assert.True(rules.IsRuleActive("rwPlayerPickupBallRule"));
     }
 }
