@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using SimpleJSON;
 using System;
 using System.IO;
+using System.Globalization;
 using FullInspector;
 
 
@@ -188,7 +189,7 @@ public class rwBlackboard : MonoBehaviour
 					break;
 				case "Single":
 					Debug.Log("\t\tConverting: " + (string)t[key]);
-					SetValue(key, typeof(float), float.Parse(t[key]));
+					SetValue(key, typeof(float), float.Parse(t[key], CultureInfo.InvariantCulture));
 					break;
 				case "Boolean":
 					Debug.Log("\t\tConverting: " + (string)t[key]);
@@ -228,7 +229,7 @@ public class rwBlackboard : MonoBehaviour
 			foreach (KeyValuePair<string, object> value in pair.Value) {
 				JSONData val = null;
 				// Type.Name gives names such as "Int32", "Single" and "Boolean", so those buckets
-				// reach the default branch and are written as their ToString text.
+				// reach the default branch and are written as their invariant-culture text.
 				switch (t.Name) {
 				case "string":
 					val = new JSONData ((string)value.Value);
@@ -255,7 +256,7 @@ public class rwBlackboard : MonoBehaviour
 					val = new JSONData (col);
 					break;
 				default:
-					val = new JSONData (value.Value.ToString ());
+					val = new JSONData (Convert.ToString (value.Value, CultureInfo.InvariantCulture));
 					break;
 				}
 	
@@ -452,7 +453,7 @@ public class rwBlackboard : MonoBehaviour
 			SetValue(name, typeof(int), int.Parse(value));
 			break;
 		case "Single":
-			SetValue(name, typeof(float), float.Parse(value));
+			SetValue(name, typeof(float), float.Parse(value, CultureInfo.InvariantCulture));
 			break;
 		case "Boolean":
 			SetValue(name, typeof(bool), bool.Parse(value));

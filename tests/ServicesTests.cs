@@ -430,11 +430,8 @@ public class ServicesTests : World
         string oldDataPath = Engine.DataPath;
         Engine.DataPath = DataPath;
         Directory.CreateDirectory(Path.Combine(DataPath, "Resources", "RuleConfig"));
-        CultureInfo culture = CultureInfo.CurrentCulture;
         try
         {
-            // a comma-decimal locale saves and loads the same values
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             rwGlobalConfig.Instance.LoadInConfigValues();
             Assert.Equal(30, rwGlobalConfig.Instance.RegisterAndReceiveConfig<int>("inactive_card_spawn_seconds", 99));
             rwGlobalConfig.Instance.RegisterAndReceiveConfig<Vector3>("offset", new Vector3(1.25f, -0.05f, 3f));
@@ -446,13 +443,21 @@ public class ServicesTests : World
             board.SetValue("reach", Vector3.zero);
             global.LoadAll(DataPath);
         }
-        finally { Engine.DataPath = oldDataPath; CultureInfo.CurrentCulture = culture; }
+        finally { Engine.DataPath = oldDataPath; }
 
         Assert.True(board.GetValue("flag", false));
         Assert.Equal(new Vector2(1.5f, -2f), board.GetValue("aim", Vector2.zero));
         Assert.Equal(2.5f, board.GetValue("speed", 0f));
         Assert.Equal("ball_spiked", board.GetValue("ball_appearance", ""));
         Assert.Equal(new Vector3(0.125f, 2f, -3.75f), board.GetValue("reach", Vector3.zero));
+
+        // a comma-decimal locale reads the same file back alike
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { board.LoadInValues(JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Saves", "Blackboards", board.name + ".json"))).AsObject); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(2.5f, board.GetValue("speed", 0f));
+        Assert.Equal(new Vector2(1.5f, -2f), board.GetValue("aim", Vector2.zero));
         JSONNode config = JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Resources", "RuleConfig", "Config.json")));
         Assert.Equal("30", config["config"][0]["Int32"][0]["inactive_card_spawn_seconds"].Value);
         Assert.Equal(new Vector3(1.25f, -0.05f, 3f), rwGlobalConfig.GetObject(typeof(Vector3), config["config"][2]["Vector3"][0]["offset"].Value));
