@@ -161,7 +161,7 @@ public class rwGlobalConfig
 				// depend on rwAlterEvent's readers accepting that vector text.
 				return new SimpleJSON.JSONData(((int)data).ToString());
 			case "Single":
-				return new SimpleJSON.JSONData(((float)data).ToString());
+				return new SimpleJSON.JSONData(((float)data).ToString(System.Globalization.CultureInfo.InvariantCulture));
 			case "Vector3":
 				return new SimpleJSON.JSONData(((Vector3)data).ToString("F9"));
 			case "Vector2":
@@ -183,7 +183,7 @@ public class rwGlobalConfig
 			case "Int32":
 				return int.Parse(JsonData);
 			case "Single":
-				return float.Parse(JsonData);
+				return float.Parse(JsonData, System.Globalization.CultureInfo.InvariantCulture);
 			case "Vector3":
 				return rwAlterEvent.Vec3FromString(JsonData);
 			case "Vector2":

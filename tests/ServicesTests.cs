@@ -454,8 +454,14 @@ public class ServicesTests : World
         // a comma-decimal locale reads the same file back alike
         CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try { board.LoadInValues(JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Saves", "Blackboards", board.name + ".json"))).AsObject); }
+        object half;
+        try
+        {
+            board.LoadInValues(JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Saves", "Blackboards", board.name + ".json"))).AsObject);
+            half = rwGlobalConfig.GetObject(typeof(float), "0.5"); // as the shipped config writes it
+        }
         finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(0.5f, half);
         Assert.Equal(2.5f, board.GetValue("speed", 0f));
         Assert.Equal(new Vector2(1.5f, -2f), board.GetValue("aim", Vector2.zero));
         JSONNode config = JSON.Parse(File.ReadAllText(Path.Combine(DataPath, "Resources", "RuleConfig", "Config.json")));
