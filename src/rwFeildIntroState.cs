@@ -28,7 +28,7 @@ public class rwFeildIntroState : rwGameState {
 	}
 
 	protected override bool StateActive() {
-		bool toReturn = false;
+		bool toReturn = true;
 
 		if (feild && feild.GetFlythroughManager()) {
 			toReturn = feild.GetFlythroughManager().IsComplete();

@@ -57,7 +57,7 @@ public class rwFeildObj : MonoBehaviour {
 				}
 			}
 			cornerManager = FindObjectOfType<rwCornerManager>();
-			if (!bUseCornerTech) {
+			if (!bUseCornerTech && cornerManager) {
 				cornerManager.DisableCorners();
 			}
 			currentGameMode.StartGameMode();

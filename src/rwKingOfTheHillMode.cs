@@ -99,7 +99,7 @@ public class rwKingOfTheHillMode : rwGameMode
                 // we have a winner on defense
 
                 float timeLeft = gameState.SecondsRemainingInWave();
-                WinCondition.SetDescription(string.Format("{0:00}:{1:00}", Mathf.FloorToInt(timeLeft / 60.0f), Mathf.CeilToInt(timeLeft % 60.0f)));
+                WinCondition.SetDescription(string.Format("{0:00}:{1:00}", Mathf.CeilToInt(timeLeft) / 60, Mathf.CeilToInt(timeLeft) % 60));
                 kingOutTimeCurrent = kingOutTime;
 
             }

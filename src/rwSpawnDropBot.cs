@@ -100,6 +100,7 @@ public class rwSpawnDropBot : rwBase
     public void StartDrop(rwBase toDrop, Vector3 pos, Quaternion rot)
     {
         carryingObject = null;
+        invincibilityBlink = null;
         endRot = rot;
         gameObject.SetActive(true);
         dropCurve.ClearPoints();

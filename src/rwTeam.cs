@@ -157,7 +157,7 @@ public class rwTeam : rwBase
     {
         int playerIndex = GetPlayerIndex(playerId);
 
-        if (playerIndex >= teamProfile.diasMaterialNames.Count - 1)
+        if (playerIndex >= teamProfile.diasMaterialNames.Count)
         {
             playerIndex = 0;
         }
@@ -461,7 +461,7 @@ public class rwTeam : rwBase
             }
         }
 
-        RemoveRosterPlayer(toRemove);
+        roster.Remove(toRemove);
     }
 
     public virtual void NotifyRoundStart()

@@ -131,7 +131,7 @@ public class rwTrophyTroubles : rwGameMode
 
     public override void OnPlayerDied(int playerId)
     {
-        if (rwGameMode.Instance != null && rwGameMode.Instance.ScoreKeeper.IsPlaying && trophyObject.GetLastHeldPlayerID() == playerId && trophyObject.TimeSincePossessed <= 0.1f)
+        if (rwGameMode.Instance != null && rwGameMode.Instance.ScoreKeeper.IsPlaying && trophyObject && trophyObject.GetLastHeldPlayerID() == playerId && trophyObject.TimeSincePossessed <= 0.1f)
         {            
             rwPersistanceManager.Achievements.Unlock(pcAchievements.ACH_GOLDEN_PARACHUTE);
         }

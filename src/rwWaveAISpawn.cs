@@ -38,7 +38,7 @@ public class rwWaveAISpawn : rwWaveEvent  {
 	
 	// Update is called once per frame
 	void Update () {
-		if (HasFired && !spawnedPlayer && !IsWaveComplete)
+		if (HasFired && shouldRespawnOnDeath && !spawnedPlayer && !IsWaveComplete)
         {
 
             untilRespawn -= rwGameTime.DeltaTime;

@@ -295,5 +295,11 @@ public class ArenaTests : MatchWorld
         Engine.Step();
         Assert.Equal("0", redDias.cardCount.text);
         Assert.Contains(Object.FindObjectsOfType<rwCardNameDisplay>(), b => b.textMesh.text == "Hands On" && b.transform.position == redDias.cardType.transform.position);
+
+        // a second player on a team gets the team's second dias material
+        rwStaticLoading.GetTeamProfileByName("Reds").diasMaterialNames.Add("red_dias_2");
+        rwPlayerPersistance second = Manager<rwPersistantPlayerManager>().AddNewAI();
+        Keep.teams[0].AddPlayerPersistance(second);
+        Assert.Equal("red_dias_2", Keep.teams[0].GetDiasMaterial(second.PlayerID).name);
     }
 }

@@ -19,6 +19,8 @@ public class MatchTests : MatchWorld
     [Fact]
     public void J19_MatchStartSpawnsPlayersAndBalls()
     {
+        // a field without corner tech and without a corner manager
+        BuildFieldExtras = field => Field.bUseCornerTech = false;
         StartMatch(Victoryball(), 2, 1);
         Assert.IsType<rwVictoryBallGameMode>(Mode);
         Assert.NotNull(Mode.Deck);
@@ -30,6 +32,8 @@ public class MatchTests : MatchWorld
         Settle();
         Assert.True(Humans[0].CurrentPlayer.transform.position.x < 0 && Humans[1].CurrentPlayer.transform.position.x > 0);
         Assert.Contains(Bots[0].CurrentPlayer, Keep.teams[0].roster);
+        Keep.teams[0].RemovePlayerPersitance(Bots[0].PlayerID);
+        Assert.DoesNotContain(Bots[0].CurrentPlayer, Keep.teams[0].roster);
     }
 
     [Fact]
@@ -255,6 +259,8 @@ public class MatchTests : MatchWorld
         GameObject attack = Kid(waves.transform.GetChild(0).gameObject, "Attack", typeof(rwPlayerSpawnPoint), typeof(rwWaveAISpawn));
         attack.GetComponent<rwPlayerSpawnPoint>().teamIndex = 1;
         attack.GetComponent<rwWaveAISpawn>().spawnAI = AIPlayerPrefab;
+        attack.GetComponent<rwWaveAISpawn>().shouldRespawnOnDeath = false;
+        waves.transform.GetChild(0).GetComponent<rwWave>().maxWaveTimeSeconds = 10;
         ItemPrefabs.Add(Kid(null, "crown", typeof(rwAttachmentBase)));
         ItemPrefabs[0].GetComponent<rwAttachmentBase>().attachementName = "Center";
         rwEmporerBall emperor = mode.ballTypes[0].GetComponent<rwEmporerBall>();
@@ -264,6 +270,11 @@ public class MatchTests : MatchWorld
         Assert.Equal("Reds", Keep.teams[0].TeamName);
         Assert.Equal("Bots", Keep.teams[1].TeamName);
         Assert.True(StepUntil(() => Keep.teams[1].roster.Count > 0, 4));
+        // an attacker that should not respawn stays down for the rest of its wave
+        Settle();
+        Keep.teams[1].roster[0].TakeDamage(1000, Humans[0].CurrentPlayer);
+        Engine.Step();
+        Assert.False(StepUntil(() => Keep.teams[1].roster.Count > 0, 4));
         Assert.True(StepUntil(() => Mode.WinCondition.IsGameOver(), 20));
         Assert.Equal(0, Keep.teams[0].GetTeamPlace());
         Assert.Equal(1, Humans[0].GetEventGameTotal(rwEventType.WIN));
