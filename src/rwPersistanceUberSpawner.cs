@@ -16,7 +16,7 @@ public class rwPersistanceUberSpawner : MonoBehaviour
         // rwPersistanceManager.
         GameObject prefab = (GameObject)objs[0];
         Debug.LogFormat( "Using {0} as our Peristence Manager", prefab.name );
-        GameObject pmGo = (GameObject)Instantiate( prefab );
+        GameObject pmGo = Instantiate( prefab );
         rwPersistanceManager manager = pmGo.GetComponent<rwPersistanceManager>();
         // Instantiate already ran Awake and Init, so this call only matters when Awake did not
         // initialise; otherwise its checks make it do nothing.
