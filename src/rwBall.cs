@@ -227,7 +227,7 @@ public class rwBall : rwCharacter {
     protected override void PreDestroy() {
         rwGameMode.Instance.ScoreKeeper.DecBallCount(this);
         rwGameMode.Instance.BallDestroyedCallback(this);
-        if (!!board) {
+        if (board) {
             board.RemCallback<Vector3>("ball_size", transform.localScale, SizeChanged);
             board.RemCallback<Color>("ball_color", ballRenderer.material.color, BallColorChanged);
             board.RemCallback<int>("ball_score_value", scoreValue, ScoreValueChanged);
@@ -285,100 +285,100 @@ public class rwBall : rwCharacter {
     }
 
     protected virtual void OnCollision(Collision other) {
-        rwBase b1 = other.gameObject.GetComponent<rwBase>();
+        rwBase otherBase = other.gameObject.GetComponent<rwBase>();
 
-        if (b1 == null) {
+        if (otherBase == null) {
             return;
         }
 
         // pickups generate loud collision noises
-        if (b1.HasContainedType<rwPlayer>() ) {
+        if (otherBase.HasContainedType<rwPlayer>() ) {
             PlayImpactSound();
             SpawnHitVFX(transform.position, transform.rotation);
 
             rwRuleTemplate<rwBall, rwPlayer> playerRule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwPlayer>();
             if (playerRule != null) {
-                playerRule.InteractCollisionEnter( this, b1.GetContainedObject<rwPlayer>(), other );
+                playerRule.InteractCollisionEnter( this, otherBase.GetContainedObject<rwPlayer>(), other );
             }
 
             OnCollidedReticleVFX();
         }
 
-        if ( b1.HasContainedType<rwPickup>() ) {
+        if ( otherBase.HasContainedType<rwPickup>() ) {
             PlayImpactSound();
             rwRuleTemplate<rwBall, rwPickup> pickupRule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwPickup>();
-            if(b1.GetContainedObject<rwPickup>().IsHeld ) {
+            if(otherBase.GetContainedObject<rwPickup>().IsHeld ) {
                 SpawnHitVFX( transform.position, transform.rotation );
             }
             if (pickupRule != null) {
-                pickupRule.InteractCollisionEnter(this, b1.GetContainedObject<rwPickup>(), other);
+                pickupRule.InteractCollisionEnter(this, otherBase.GetContainedObject<rwPickup>(), other);
             }
         }
 
-        if ( b1.HasContainedType<rwBase>() ) {
+        if ( otherBase.HasContainedType<rwBase>() ) {
             rwRuleTemplate<rwBall, rwBase> rule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwBase>();
             if (rule != null ) {
-                rule.InteractCollisionEnter(this, b1.GetContainedObject<rwBase>(), other);
+                rule.InteractCollisionEnter(this, otherBase.GetContainedObject<rwBase>(), other);
             }
         }
 
-        if ( b1.HasContainedType<rwSurface>() ) {
+        if ( otherBase.HasContainedType<rwSurface>() ) {
             BallSurfaceImpact();
             rwRuleTemplate<rwBall, rwSurface> groundRule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwSurface>();
             if (groundRule != null) {
-                groundRule.InteractCollisionEnter(this, b1.GetContainedObject<rwSurface>(), other);
+                groundRule.InteractCollisionEnter(this, otherBase.GetContainedObject<rwSurface>(), other);
             }
         }
     }
 
     protected virtual void OnTrigger( Collider other ) {
-        rwBase b1 = other.gameObject.GetComponent<rwBase>();
+        rwBase otherBase = other.gameObject.GetComponent<rwBase>();
 
-        if (b1 == null) {
+        if (otherBase == null) {
             return ;
         }
 
-        if ( b1.HasContainedType<rwPlayer>() ) {
+        if ( otherBase.HasContainedType<rwPlayer>() ) {
             rwRuleTemplate<rwBall, rwPlayer> playerRule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwPlayer>();
             if ( playerRule != null ) {
-                playerRule.InteractTriggerEnter(this, b1.GetContainedObject<rwPlayer>(), other);
+                playerRule.InteractTriggerEnter(this, otherBase.GetContainedObject<rwPlayer>(), other);
             }
         }
 
-        if ( b1.HasContainedType<rwPickup>() ) {
+        if ( otherBase.HasContainedType<rwPickup>() ) {
             rwRuleTemplate<rwBall, rwPickup> pickupRule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwPickup>();
             if ( pickupRule != null ) {
-                pickupRule.InteractTriggerEnter( this, b1.GetContainedObject<rwPickup>(), other );
+                pickupRule.InteractTriggerEnter( this, otherBase.GetContainedObject<rwPickup>(), other );
             }
         }
 
-        if ( b1.HasContainedType<rwBase>() ) {
+        if ( otherBase.HasContainedType<rwBase>() ) {
             rwRuleTemplate<rwBall, rwBase> rule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwBase>();
             if ( rule != null ) {
-                rule.InteractTriggerEnter( this, b1.GetContainedObject<rwBase>(), other );
+                rule.InteractTriggerEnter( this, otherBase.GetContainedObject<rwBase>(), other );
             }
         }
     }
 
     private void OnCollisionStay( Collision other ) {
-        rwBase b1 = other.gameObject.GetComponent<rwBase>();
+        rwBase otherBase = other.gameObject.GetComponent<rwBase>();
 
-        if ( b1 == null ) {
+        if ( otherBase == null ) {
             return;
         }
 
-        if ( b1.HasContainedType<rwSurface>() ) {
+        if ( otherBase.HasContainedType<rwSurface>() ) {
             BallSurfaceStay();
             rwRuleTemplate<rwBall, rwSurface> rule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwSurface>();
             if ( rule != null ) {
-                rule.InteractCollisionStay( this, b1.GetContainedObject<rwSurface>(), other );
+                rule.InteractCollisionStay( this, otherBase.GetContainedObject<rwSurface>(), other );
             }
         }
 
-        if (b1.HasContainedType<rwPickup>() ) {
+        if (otherBase.HasContainedType<rwPickup>() ) {
             rwRuleTemplate<rwBall, rwPickup> pickupRule = rwGlobal.RuleMaster.GetRuleTemplate<rwBall, rwPickup>();
             if (pickupRule != null ) {
-                pickupRule.InteractCollisionStay( this, b1.GetContainedObject<rwPickup>(), other );
+                pickupRule.InteractCollisionStay( this, otherBase.GetContainedObject<rwPickup>(), other );
             }
         }
     }
