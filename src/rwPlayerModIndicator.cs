@@ -55,7 +55,7 @@ public class rwPlayerModIndicator : MonoBehaviour
 
     public void DestroyModIndicator(float leftoverTime)
     {
-        if ((gameObject != null))
+        if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);
         }
