@@ -42,8 +42,7 @@ public class rwEventTracker
         rwEvent evt = GetEvent(eventType);
         evt.Increment(amount, Time.time);
 
-        rwPersistanceManager manager = rwPersistanceManager.Instance;
-        if (manager != null && rwPersistanceManager.Achievements != null)
+        if (rwPersistanceManager.Instance != null && rwPersistanceManager.Achievements != null)
         {
             rwPersistanceManager.Achievements.CheckForAchEventUnlocks(evt, player);
         }
