@@ -37,8 +37,8 @@ public class rwCamera : rwBase
 	AudioListener cameraListener;
 	public rwCamera nextCamera;
 	protected rwGameCameraRail cameraRail;
-	protected rwCamera.OnCameraActivated activatedCallback;
-	protected rwCamera.OnCameraDeactivated deactivatedCallback;
+	protected OnCameraActivated activatedCallback;
+	protected OnCameraDeactivated deactivatedCallback;
 	protected bool bHasDoneAwake;
 	public bool startActive;
 
