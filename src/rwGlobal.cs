@@ -318,9 +318,7 @@ public class rwGlobal  : rwBase
         Vector2 viewportPosition = targetCam.WorldToViewportPoint(worldPos);
         // Example: a 1920x1080 canvas and viewport point (0.75, 0.5) give (1440-960, 540-540) =
         // (480, 0).
-        Vector2 result = new Vector2(viewportPosition.x * canvasRect.sizeDelta.x - canvasRect.sizeDelta.x * 0.5f, viewportPosition.y * canvasRect.sizeDelta.y - canvasRect.sizeDelta.y * 0.5f);
-
-        return result;
+        return new Vector2(viewportPosition.x * canvasRect.sizeDelta.x - canvasRect.sizeDelta.x * 0.5f, viewportPosition.y * canvasRect.sizeDelta.y - canvasRect.sizeDelta.y * 0.5f);
     }
 
 	/// <summary>
