@@ -31,7 +31,7 @@ public class rwAttractManager : MonoBehaviour {
                 rwPersistanceManager.Instance.GetGameManager().SetGameMode(attractGameMode);
 
                 // Team ids alternate 0, 1, 0, 1 by index parity, which gives two AI per team.
-                for (int i = 0; i < 4; ++i)
+                for (int i = 0; i < aiCount; ++i)
                 {
                     Debug.LogFormat("Creating AI player {0}", i);
                     rwPlayerPersistance pers = rwPersistanceManager.Instance.GetPlayerManager().AddNewAI();
