@@ -15,7 +15,7 @@ public class rwPortal : rwCharacter {
 	List<rwBase> toExpell = new List<rwBase>();
 
 	// Use this for initialization
-	new void Start () {
+	void Start () {
 		AddContainedObject(this);
 		GetReferences ();
 	}
