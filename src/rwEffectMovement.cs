@@ -154,12 +154,12 @@ public class rwEffectMovement : MonoBehaviour
         isPlayEffect = true;
     }
 
-    void SetTargetLocations(int effectIndex)
+    void SetTargetLocations(int stepIndex)
     {
         // Step 0 starts from the rest pose, and later steps start at the previous step's target,
         // so the motion is continuous: positions {A, B, rest} give rest to A, A to B, then B to
         // rest.
-        if (effectIndex == 0)
+        if (stepIndex == 0)
         {
             currentScale = originalScale;
             currentRotation = originalRotation;
@@ -174,10 +174,10 @@ public class rwEffectMovement : MonoBehaviour
 
         // Clamping by each list's own length lets shorter lists hold their last value, so a scale
         // list holding only the appended rest scale keeps that scale on every step.
-        targetPos = currentEffect.positionsList[Mathf.Min(effectIndex, currentEffect.positionsList.Count - 1)];
-        targetRot = currentEffect.rotationsList[Mathf.Min(effectIndex, currentEffect.rotationsList.Count - 1)];
-        targetScale = currentEffect.scalesList[Mathf.Min(effectIndex, currentEffect.scalesList.Count - 1)];
-        currentDuration = currentEffect.durationList[Mathf.Min(effectIndex, currentEffect.durationList.Count - 1)];
+        targetPos = currentEffect.positionsList[Mathf.Min(stepIndex, currentEffect.positionsList.Count - 1)];
+        targetRot = currentEffect.rotationsList[Mathf.Min(stepIndex, currentEffect.rotationsList.Count - 1)];
+        targetScale = currentEffect.scalesList[Mathf.Min(stepIndex, currentEffect.scalesList.Count - 1)];
+        currentDuration = currentEffect.durationList[Mathf.Min(stepIndex, currentEffect.durationList.Count - 1)];
     }
     #endregion
     void Update()
