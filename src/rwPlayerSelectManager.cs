@@ -67,7 +67,7 @@ public class rwPlayerSelectManager : rwUIInputLayer
     protected int MaxPerRow()
     {
         int maxPerRow = minPerRow;
-        int checkInt = (int) Mathf.CeilToInt(playerSlots.Count/2.0f);
+        int checkInt = Mathf.CeilToInt(playerSlots.Count/2.0f);
         if (checkInt >= minPerRow)
         {
             if (playerSlots.Count - checkInt <= 1)

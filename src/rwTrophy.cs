@@ -42,7 +42,7 @@ public class rwTrophy : rwAttachmentBase
 	{
 		base.OnStart();
 
-		GameObject reticle = (GameObject)Object.Instantiate(characterReticlePrefab, transform.position, Quaternion.identity);
+		GameObject reticle = Object.Instantiate(characterReticlePrefab, transform.position, Quaternion.identity);
 		reticleObj = reticle.GetComponent<rwCharacterReticle>();
 
 		if (reticleObj)
