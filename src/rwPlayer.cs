@@ -1014,18 +1014,18 @@ public class rwPlayer : rwCharacter
 					characterHealth -= damage;
 					StunPlayer(0.1f);
 					dmgDelt = damage;
-					int inse = Mathf.FloorToInt(damage);
-					IncrementEvent(rwEventType.DAMAGE_TAKEN, inse);
+					int wholeDamage = Mathf.FloorToInt(damage);
+					IncrementEvent(rwEventType.DAMAGE_TAKEN, wholeDamage);
 					if (characterHealth <= 0f)
 						{ IncrementEvent(rwEventType.DEATH); }
 					
 					if (originator.HasContainedType<rwPlayer>())
 					{
-						originator.GetContainedObject<rwPlayer>().IncrementEvent(rwEventType.DAMAGE_DEALT, inse);
+						originator.GetContainedObject<rwPlayer>().IncrementEvent(rwEventType.DAMAGE_DEALT, wholeDamage);
 					}
 					else if (originator.HasContainedType<rwPlayerPersistance>())
 					{
-						originator.GetContainedObject<rwPlayerPersistance>().IncrementEvent(rwEventType.DAMAGE_DEALT, inse);
+						originator.GetContainedObject<rwPlayerPersistance>().IncrementEvent(rwEventType.DAMAGE_DEALT, wholeDamage);
 					}
 				}
 			}
