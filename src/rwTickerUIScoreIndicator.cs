@@ -77,7 +77,7 @@ public class rwTickerUIScoreIndicator : rwScoreIndicator
             base.SetScore(inScore);
             lastScore = inScore;
 
-            GameObject newScoreChange = GameObject.Instantiate(ScoreChangePrefab) as GameObject;
+            GameObject newScoreChange = GameObject.Instantiate(ScoreChangePrefab);
             newScoreChange.transform.SetParent(transform);
             Text parentText = newScoreChange.GetComponent<Text>();
             // GetComponentsInChildren lists the popup's own Text first, so index 1 is the first
