@@ -347,7 +347,7 @@ public class rwPlayerPersistance : rwBase {
 
     public void CreateCardHand() {
         if (!hasCardHand) {
-            GameObject go = (GameObject)rwStaticLoading.InstantiateInPool(rwPoolType.MANAGERS, slapHandPrefab, new Vector3(-100f, -100, -100), Quaternion.identity, null);
+            GameObject go = rwStaticLoading.InstantiateInPool(rwPoolType.MANAGERS, slapHandPrefab, new Vector3(-100f, -100, -100), Quaternion.identity, null);
             cardHand = go.GetComponent<rwSlapHand>();
             cardHand.GetComponent<rwSlapHand>().transform.SetParent(rwGameMode.Instance.GameCanvas.transform);
             hasCardHand = (cardHand != null);
