@@ -15,9 +15,9 @@ public class rwMultiText : MonoBehaviour
         get { return textList[0].text; }
         set 
         {
-            for(int text = 0; text < textList.Count; text++)
+            for(int i = 0; i < textList.Count; i++)
             {
-                textList[text].text = value;
+                textList[i].text = value;
             }
         }
     }
