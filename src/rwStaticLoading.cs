@@ -201,10 +201,10 @@ public class rwStaticLoading : MonoBehaviour
             if (feildProfiles == null)
             {
                 feildProfiles = new List<rwFeildProfile>();
-                JSONArray array = LoadProfileArray("Defaults/feilds", "feilds");
-                for (int i = 0; i < array.Count; ++i)
+                JSONArray profileArray = LoadProfileArray("Defaults/feilds", "feilds");
+                for (int i = 0; i < profileArray.Count; ++i)
                 {
-                    feildProfiles.Add(rwFeildProfile.GetProfileFromJson(array[i]));
+                    feildProfiles.Add(rwFeildProfile.GetProfileFromJson(profileArray[i]));
                 }
             }
             return feildProfiles;
@@ -218,10 +218,10 @@ public class rwStaticLoading : MonoBehaviour
             if (teamProfiles == null)
             {
                 teamProfiles = new List<rwTeamProfile>();
-                JSONArray array = LoadProfileArray("Defaults/teams", "teams");
-                for (int i = 0; i < array.Count; ++i)
+                JSONArray profileArray = LoadProfileArray("Defaults/teams", "teams");
+                for (int i = 0; i < profileArray.Count; ++i)
                 {
-                    teamProfiles.Add(rwTeamProfile.GetProfileFromJson(array[i]));
+                    teamProfiles.Add(rwTeamProfile.GetProfileFromJson(profileArray[i]));
                 }
             }
             return teamProfiles;
@@ -235,10 +235,10 @@ public class rwStaticLoading : MonoBehaviour
             if (goalProfiles == null)
             {
                 goalProfiles = new List<rwGoalProfile>();
-                JSONArray array = LoadProfileArray("Defaults/goals", "goals");
-                for (int i = 0; i < array.Count; ++i)
+                JSONArray profileArray = LoadProfileArray("Defaults/goals", "goals");
+                for (int i = 0; i < profileArray.Count; ++i)
                 {
-                    goalProfiles.Add(rwGoalProfile.GetProfileFromJson(array[i]));
+                    goalProfiles.Add(rwGoalProfile.GetProfileFromJson(profileArray[i]));
                 }
             }
             return goalProfiles;
@@ -252,10 +252,10 @@ public class rwStaticLoading : MonoBehaviour
             if (modeProfiles == null)
             {
                 modeProfiles = new List<rwModeProfile>();
-                JSONArray array = LoadProfileArray("Defaults/modes", "modes");
-                for (int i = 0; i < array.Count; ++i)
+                JSONArray profileArray = LoadProfileArray("Defaults/modes", "modes");
+                for (int i = 0; i < profileArray.Count; ++i)
                 {
-                    modeProfiles.Add(rwModeProfile.GetProfileFromJson(array[i]));
+                    modeProfiles.Add(rwModeProfile.GetProfileFromJson(profileArray[i]));
                 }
             }
             return modeProfiles;
@@ -269,10 +269,10 @@ public class rwStaticLoading : MonoBehaviour
             if (playerProfiles == null)
             {
                 playerProfiles = new List<rwPlayerProfile>();
-                JSONArray array = LoadProfileArray("Defaults/players", "players");
-                for (int i = 0; i < array.Count; ++i)
+                JSONArray profileArray = LoadProfileArray("Defaults/players", "players");
+                for (int i = 0; i < profileArray.Count; ++i)
                 {
-                    playerProfiles.Add(rwPlayerProfile.GetProfileFromJson(array[i]));
+                    playerProfiles.Add(rwPlayerProfile.GetProfileFromJson(profileArray[i]));
                 }
             }
             return playerProfiles;
