@@ -97,17 +97,17 @@ public class rwPlayerDias : MonoBehaviour
     {
     }
 
-    public void SetPlayerCardCount(int num)
+    public void SetPlayerCardCount(int count)
     {
-        lastCardCount = num;
+        lastCardCount = count;
         // Comparing the formatted text means the blink fires only when the displayed number
         // actually changes.
-        if (cardCount.text != string.Format("{0}", num))
+        if (cardCount.text != string.Format("{0}", count))
         {
             cardBlink.Blink();
         }
 
-        cardCount.text = string.Format("{0}", num);
+        cardCount.text = string.Format("{0}", count);
     }
 
     public void SetColor(Color color)
