@@ -150,8 +150,7 @@ public class rwCheatManager : MonoBehaviour
     {
         // The cast expects the resource to exist and be a TextAsset. Returns true only when at
         // least one hotkey was read.
-        Object obj = Resources.Load("Cheat/hotkeys");
-        TextAsset textAsset = (TextAsset)obj;
+        TextAsset textAsset = (TextAsset)Resources.Load("Cheat/hotkeys");
 
         JSONNode N = JSON.Parse(textAsset.text);
 
@@ -313,9 +312,9 @@ public class rwCheatManager : MonoBehaviour
 
     public void SpawnAI(string teamId)
     {
-        int num = 0;
+        int parsedTeamId = 0;
 
-        if (int.TryParse(teamId, out num))
+        if (int.TryParse(teamId, out parsedTeamId))
         {
         }
     }
