@@ -104,26 +104,22 @@ public class rwUIDropText : MonoBehaviour {
     public virtual void MovePosition(Vector2 anchorMove)
     {
         Vector3 offset = new Vector3(anchorMove.x, anchorMove.y, 0);
-        RectTransform currentRect = rectTransform;
-        currentRect.position = currentRect.position + offset;
-        RectTransform dropRect = dropRectTransform;
-        dropRect.position = dropRect.position + offset;
+        rectTransform.position = rectTransform.position + offset;
+        dropRectTransform.position = dropRectTransform.position + offset;
     }
 
     public virtual void SetAnchor(Vector2 anchorPos)
     {
         rectTransform.anchoredPosition = anchorPos;
         dropRectTransform.anchoredPosition = anchorPos;
-        RectTransform dropRect = dropRectTransform;
         //this is dumb but it works so whatever
-        dropRect.position = dropRect.position + posOffset;
+        dropRectTransform.position = dropRectTransform.position + posOffset;
     }
 
     public virtual void SetUniformScale(float scale)
     {
         rectTransform.localScale = new Vector3(scale, scale, scale);
-        RectTransform dropRect = dropRectTransform;
-        dropRect.localScale = dropRect.localScale + rectTransform.localScale;
+        dropRectTransform.localScale = dropRectTransform.localScale + rectTransform.localScale;
     }
 
     public virtual string GetText()
