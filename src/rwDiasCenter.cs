@@ -53,8 +53,7 @@ public class rwDiasCenter : MonoBehaviour
     public float GetSlotWidth()
     {
         int diasCount = diases.Count;
-        float result = (halfWidth * 2) / diasCount;
-        return result;
+        return (halfWidth * 2) / diasCount;
     }
 
     void RepositionDiases()
