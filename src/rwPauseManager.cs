@@ -57,7 +57,7 @@ public class rwPauseManager : MonoBehaviour
 
 	public static void Pause(bool bPaused, rwPlayerActions instigator = null)
 	{
-		if ((bool)instance)
+		if (instance)
 		{
 			instance.DoPause(bPaused, instigator);
 		}
@@ -75,8 +75,7 @@ public class rwPauseManager : MonoBehaviour
 		if (isPaused != bPaused)
 		{
 			isComplete = false;
-			rwGameCamera[] array = pauseCameras;
-			foreach (rwGameCamera pauseCamera in array)
+			foreach (rwGameCamera pauseCamera in pauseCameras)
 			{
 				pauseCamera.Suspend(bPaused);
 			}
@@ -95,14 +94,12 @@ public class rwPauseManager : MonoBehaviour
 
 	private void CompletePause(bool bPaused)
 	{
-		rwBase[] array = Object.FindObjectsOfType<rwBase>();
-		rwBase[] allBases = array;
+		rwBase[] allBases = Object.FindObjectsOfType<rwBase>();
 		foreach (rwBase baseObject in allBases)
 		{
 			// Cameras are skipped here because DoPause already suspends or resumes them.
 			bool shouldSuepend = true;
-			rwGameCamera[] cameras = pauseCameras;
-			foreach (rwGameCamera cam in cameras)
+			foreach (rwGameCamera cam in pauseCameras)
 			{
 				if (baseObject == cam)
 				{
