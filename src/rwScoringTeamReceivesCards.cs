@@ -4,12 +4,12 @@ public class rwScoringTeamReceivesCards : rwRuleTemplate<rwScoreKeep, rwSlapDeck
     public override void Interact(rwScoreKeep to, rwSlapDeck from)
     {
         rwScoreHistoryEntry lastScore = to.LastScoreHistory();
-        int scoringTeamIndex = to.GetTeamIdFromPlayerId(lastScore.playerId);
+        int scoringTeamID = to.GetTeamIdFromPlayerId(lastScore.playerId);
 
         for (int i = 0; i < to.teams.Count; ++i)
         {
-            if (scoringTeamIndex == lastScore.scoringTeamID &&
-                to.teams[i].TeamId == scoringTeamIndex)
+            if (scoringTeamID == lastScore.scoringTeamID &&
+                to.teams[i].TeamId == scoringTeamID)
             {
                 List<rwPlayerPersistance> scoringTeamPlayers = to.teams[i].persistanceList;
                 for (int j = 0; j < scoringTeamPlayers.Count; ++j)
@@ -17,8 +17,8 @@ public class rwScoringTeamReceivesCards : rwRuleTemplate<rwScoreKeep, rwSlapDeck
                     to.FireSlapCard(to.teams[i].TeamId, from.DrawCard(scoringTeamPlayers[j].CurrentPlayer));
                 }
             }
-            else if (scoringTeamIndex != lastScore.scoringTeamID &&
-                to.teams[i].TeamId != scoringTeamIndex)
+            else if (scoringTeamID != lastScore.scoringTeamID &&
+                to.teams[i].TeamId != scoringTeamID)
             {
                 List<rwPlayerPersistance> scoringTeamPlayers = to.teams[i].persistanceList;
                 for (int j = 0; j < scoringTeamPlayers.Count; ++j)
