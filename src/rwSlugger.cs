@@ -22,7 +22,7 @@ public class rwSlugger : rwPickup
     protected float resetDelay = 0.2f;
 
 
-    protected float swingCos = 0.0f;
+    protected float swingRads = 0.0f;
     protected rwPlayer user;
 
 
@@ -63,7 +63,7 @@ public class rwSlugger : rwPickup
                 isSwingingChached = false;
 
                 damageToDeal = 0.0f;
-                swingCos = 0.0f;
+                swingRads = 0.0f;
             }
         }
     }
@@ -109,9 +109,9 @@ public class rwSlugger : rwPickup
         }
 
 
-        if (swingCos + radTheta >= minRadsForDamage)
+        if (swingRads + radTheta >= minRadsForDamage)
         {
-            swingCos += radTheta;
+            swingRads += radTheta;
             isSwingingChached = true;
             damageToDeal = maxBatDamage;
         }
