@@ -71,7 +71,7 @@ public class rwLoadingScreen : MonoBehaviour {
         // let the loading screen be the current level while loading
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("loading_scene"));
 
-        wipe = Instantiate(sceneWipePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        wipe = Instantiate(sceneWipePrefab, Vector3.zero, Quaternion.identity);
         wipe.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         wipe.transform.SetParent(canvas.transform,false);
         

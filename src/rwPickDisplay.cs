@@ -27,7 +27,7 @@ public class rwPickDisplay : MonoBehaviour
         {
             for(int i = picksText.Count; i < picks.Count; ++i)
             {
-                GameObject text = GameObject.Instantiate(pickTextPrefab, transform) as GameObject;
+                GameObject text = GameObject.Instantiate(pickTextPrefab, transform);
                 rwPickText txt = text.GetComponent<rwPickText>();
                 // A prefab without rwPickText is destroyed and skipped, which leaves the child
                 // list shorter than the pick list, so the next update tries to spawn that child

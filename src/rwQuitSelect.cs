@@ -30,7 +30,7 @@ public class rwQuitSelect : rwUIElement
             float delay = 1.0f;
             if(goodbyeScoreCardUpdateObj)
             {
-                var goodbyeObj = GameObject.Instantiate(goodbyeScoreCardUpdateObj, Vector3.zero, Quaternion.identity) as GameObject;
+                var goodbyeObj = GameObject.Instantiate(goodbyeScoreCardUpdateObj, Vector3.zero, Quaternion.identity);
                 // The card is placed at the origin and parented without keeping its world
                 // position, so it sits at its anchors under the same parent as this entry.
                 goodbyeObj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
@@ -47,7 +47,7 @@ public class rwQuitSelect : rwUIElement
         {
             if(goodbyeScoreCardUpdateObj)
             {
-                var goodbyeObj = GameObject.Instantiate(goodbyeScoreCardUpdateObj, Vector3.zero, Quaternion.identity) as GameObject;
+                var goodbyeObj = GameObject.Instantiate(goodbyeScoreCardUpdateObj, Vector3.zero, Quaternion.identity);
                 goodbyeObj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                 goodbyeObj.transform.SetParent(transform.parent, false);
                 goodbyeObj.GetComponentInChildren<rwUIDropText>().ChangeText(showBuildTexts[Random.Range(0, showBuildTexts.Count)]);

@@ -42,7 +42,7 @@ public class rwUIDropText : MonoBehaviour {
         {
             return;
         }
-        dropTextObj = (GameObject)Instantiate(textGameObjectPrefab);
+        dropTextObj = Instantiate(textGameObjectPrefab);
         dropTextObj.transform.SetParent(transform.parent);
         dropTextObj.transform.position = transform.position;
         dropTextObj.transform.rotation = transform.rotation;
